@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DailyDiaChk : MonoBehaviour
+{
+    public int index;
+    
+    public void GetDailyDia()
+    {
+    }
+}
