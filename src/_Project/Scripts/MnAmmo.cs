@@ -195,7 +195,7 @@ public class MnAmmo : MonoBehaviour {
 		
 		_nowAmmoList.Remove(obj);
 		
-		if (obj._nowAmmoType == AmmoObj.AmmoType.normal)
+		if (obj._nowAmmoType == (int)AmmoType.normal)
         {
 			GameData.Instance.AmmoMN.AmmoPlus(1);
 		}
@@ -203,7 +203,7 @@ public class MnAmmo : MonoBehaviour {
 	
 	public void ReturnAllAmmo() {
 		for (int i = 0; i < _nowAmmoList.Count; i++) {
-			if (_nowAmmoList[i]._nowAmmoType == AmmoObj.AmmoType.normal) {
+			if (_nowAmmoList[i]._nowAmmoType == (int)AmmoType.normal) {
 				_nowAmmoList[i].SetBack();
 			}
 		}
@@ -214,7 +214,7 @@ public class MnAmmo : MonoBehaviour {
 		List<AmmoObj> retAmmo = new List<AmmoObj>();
 		
 		for (int i = 0; i < _nowAmmoList.Count; i++) {
-			if (_nowAmmoList[i]._nowAmmoType == AmmoObj.AmmoType.normal) {
+			if (_nowAmmoList[i]._nowAmmoType == (int)AmmoType.normal) {
 				retAmmo.Add(_nowAmmoList[i]);
 			}
 		}

@@ -101,7 +101,7 @@ public class MnFire : MonoBehaviour {
                 ammo._dirVec = _dirVec;
                 ammo._plusAT = power-1;//처음 power 1일때 default 0;
                 ammo.SetStart();//위치값 셋팅
-                if (ammo._nowAmmoType == MnAmmo.AmmoType.normal)
+                if (ammo._nowAmmoType == (int)MnAmmo.AmmoType.normal)
                 {
                     GameData.Instance.AmmoMN.AmmoMinus(1);
                 }
