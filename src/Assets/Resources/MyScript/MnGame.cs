@@ -131,7 +131,7 @@ public class MnGame : MonoBehaviour
         GameData.Instance.ReardMN.ItemPurchaseChk();
 
         CheckOptionProperties();
-        
+        SetStartLoadingDone();
     }
 
     public IEnumerator DailyCheck()

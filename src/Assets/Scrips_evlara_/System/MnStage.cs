@@ -618,7 +618,7 @@ public class MnStage : MonoBehaviour
 	{
 		GameData.Instance.UIMN.CloseNotice();
 
-		if (GameData.Instance._adsManager.ChkPlayAds())
+		if (GameData.Instance._adsManager.ChkPlayAds() && !GameData.Instance._playerData.removeAds)
 		{
 			GameData.Instance._adsManager.CallInterAds();
 			GameData.Instance._adsManager._admobMN.StageRePlayCall = true;

@@ -1,0 +1,33 @@
+using System.IO;
+using Xunit;
+
+public class BootTests
+{
+    [Fact]
+    public void FirstStartLogsInToTheLobbyAndUploadsTheSave_SecondStartSkipsTheLogin()
+    {
+        Game.NewData();
+        Game.Load();
+        Assert.True(Game.Sees("StartLoading/LoadingText: Log in with Facebook to start."));
+
+        Player.Tap("FacebookMN", "FacebookLogin");
+        Player.Wait(1);
+        Assert.True(Game.Sees("StartLoading/LoadingText: Touch to start"));
+
+        Player.Tap("MnGame", "SetStartPlayLobby");
+        Player.Wait(1);
+        var look = Player.Look();
+        Assert.DoesNotContain(look, l => l.StartsWith("StartLoading/"));
+        Assert.Contains("Lobby/Coin: 0", look);
+        Assert.Contains("Lobby/Diamond: 0", look);
+        Assert.Contains("Lobby/Soul: 0", look);
+        Assert.Contains("1/Num: 1", look);
+        Assert.DoesNotContain("1/Lock: LOCK", look);
+        Assert.Contains("2/Lock: LOCK", look);
+        Assert.True(File.Exists(GameData.SavePath));
+        Assert.NotNull(Game.Database()["Users"][GameData.Instance._userCode]["data"]);
+
+        Game.Load();
+        Assert.True(Game.Sees("StartLoading/LoadingText: Touch to start"));
+    }
+}
