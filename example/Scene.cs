@@ -275,15 +275,15 @@ public static class Scene
         stage._timerLim = 3f; stage._timerBoss = 2f; stage._cTimerLim = 1.5f;
 
         // Effects
-        var effects = Go("Effects", root).transform;
+        var effects = Go("Effects", play).transform;
         effect._textListPool = Pool<TextObj>("Text", effects, 20, t => { t._label = Label("Number", t.transform); t._timerLim = 0.8f; });
         effect._eff1ListPool = Pool<EffectObj>("Effect1", effects, 10, e => e._timerLim = 0.3f);
         effect._eff2ListPool = Pool<EffectObj>("Effect2", effects, 10, e => e._timerLim = 0.3f);
         effect._effComboPool = Pool<EffectComboText>("Combo", effects, 5, c =>
         {
-            c._label = Label("ComboText", c.transform);
-            c._tA = c.gameObject.AddComponent<TweenAlpha>(); c._tA.enabled = false;
-            c._tP = c.gameObject.AddComponent<TweenPosition>(); c._tP.enabled = false;
+            c._label = c.gameObject.AddComponent<UILabel>();
+            c._tA = c.gameObject.AddComponent<TweenAlpha>(); c._tA.enabled = false; c._tA.from = 1; c._tA.to = 0; c._tA.duration = 1;
+            c._tP = c.gameObject.AddComponent<TweenPosition>(); c._tP.enabled = false; c._tP.from = new Vector3(-200, 0); c._tP.to = new Vector3(-200, 100);
             c._tS = c.gameObject.AddComponent<TweenScale>(); c._tS.enabled = false;
         });
         effect._effSoulLine = Pool<EffectGetLine>("SoulLine", effects, 10, e => { e.type = 1; e._speed = 1; e._addSpeedRate = 0.05f; e._timerLim = 1f; });

@@ -42,3 +42,38 @@ public static class Game
 
     public static JObject Database() => JObject.Parse(File.ReadAllText(Firebase.Database.FirebaseDatabase.FilePath));
 }
+
+public static class Battle
+{
+    /// <summary>Opens the stage's popup from its map button and presses start.</summary>
+    public static void Start(int stage)
+    {
+        Player.Tap(stage.ToString(), "OpenStagePop");
+        Player.Tap("StageStart", "OnClick");
+        Player.Wait(2);
+    }
+
+    /// <summary>Runs the battle, closing the monster tutorials; with shoot, fires at the nearest monster.</summary>
+    public static bool RunUntil(Func<bool> done, float seconds, bool shoot)
+    {
+        for (float t = 0; t < seconds; t += 0.5f)
+        {
+            if (GameData.Instance.UIMN._buttonList[2].functionName == "CloseTuto" && Host.Find("NoticeOk") != null)
+                Player.Tap("NoticeOk", "OnClick");
+            if (done()) return true;
+            if (shoot && GameData.Instance.FireMN._fireReady && Time.timeScale > 0)
+            {
+                var target = GameData.Instance.StageMN._nowEnemyList.Where(e => e != null).OrderBy(e => e.transform.position.y).FirstOrDefault();
+                var p = target == null ? new Vector3(0, 0.5f, 0) : target.transform.position;
+                Player.Touch(p.x, p.y);
+                Player.Wait(0.4f);
+                Player.Release();
+            }
+            Player.Wait(0.5f);
+        }
+        return done();
+    }
+
+    public static bool Notice(string text) => Host.Find("Notice") != null && GameData.Instance.UIMN._uiLabel[10].text == text;
+    public static bool Result() => Host.Find("ResultPop") != null;
+}

@@ -1,0 +1,148 @@
+using System.Linq;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+    [Fact]
+    public void StageMap_LockedStageOnlySaysSo_DragMovesTheMapWithinItsLimitsAndThemes_StageOneOpensItsPopup()
+    {
+        Game.ToLobby();
+        Player.Tap("2", "OpenStagePop");
+        Assert.True(Game.Sees("Toast/ToastText: This stage is locked."));
+        Assert.Null(Host.Find("StagePop"));
+
+        var map = Host.Find("Map").transform;
+        for (int i = 0; i < 20; i++)
+        {
+            Player.Touch(0, 0);
+            Player.Touch(0, -0.5f);
+            Player.Release();
+            Player.Wait(0.5f);
+            if (i == 4) Assert.True(Host.Find("MapTheme2") != null && Host.Find("MapTheme1") == null);
+        }
+        Assert.Equal(GameData.Instance.TouchMN._minY, map.localPosition.y);
+        Assert.NotNull(Host.Find("MapTheme4"));
+
+        Player.Tap("1", "OpenStagePop");
+        var look = Player.Look();
+        Assert.Contains("StagePop/StageTitle: Stage 1", look);
+        Assert.Contains("StagePop/StageCondition0: Castle HP over 52%", look);
+        Assert.Contains("StagePop/StageReward0: 50 coins", look);
+    }
+
+    [Fact]
+    public void Win_ShellsKillTheWavesAndTheBoss_RewardsStarsNextStageAndLeaderboard()
+    {
+        Game.ToLobby();
+        Battle.Start(1);
+        Assert.True(Game.Sees("Play/WaveNum: (0/7)"));
+        Assert.True(Battle.RunUntil(Battle.Result, 120, true));
+        Assert.True(GameData.Instance.StageMN._comboForStage > 0);
+        Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Clear"));
+        Assert.Equal(1, PlayGamesPlatform.Instance.Scores["CgkI_stage"]);
+
+        Player.Tap("ResultOk", "OnClick");
+        Player.Wait(1);
+        var look = Player.Look();
+        Assert.Contains("Lobby/Coin: 50", look);
+        Assert.True(GameData.Instance._playerData._totSoul > 0);
+        Assert.DoesNotContain("2/Lock: LOCK", look);
+        Assert.Contains("3/Lock: LOCK", look);
+        Assert.Equal(GameData.Instance.StageMN._stageBtnObjList[0]._StarList.Count(s => s.activeInHierarchy),
+            new[] { 0, 1, 2 }.Count(i => GameData.Instance._playerData._stageMyList[1].HpClear + GameData.Instance._playerData._stageMyList[1].ComboClear + GameData.Instance._playerData._stageMyList[1].ShotClear > i));
+    }
+
+    [Fact]
+    public void Lose_MonstersTakeCastleHp_ReviveByAdGivesHalfBack_ThenTheLostResult()
+    {
+        Game.ToLobby();
+        Battle.Start(1);
+        Assert.True(Battle.RunUntil(() => Battle.Notice("Watch an ad to get back half of the castle HP?"), 60, false));
+        Assert.Equal(0, GameData.Instance.StageMN._charHP);
+
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(1);
+        Assert.Equal(5, GameData.Instance.StageMN._charHP);
+        Assert.True(Game.Sees("Play/CastleHP: (5/10)"));
+
+        Assert.True(Battle.RunUntil(Battle.Result, 60, false));
+        Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Failed"));
+        Player.Tap("ResultOk", "OnClick");
+        Player.Wait(1);
+        Assert.Equal(1, GameData.Instance._playerData._nowStage);
+        Assert.True(Game.Sees("2/Lock: LOCK"));
+    }
+
+    [Fact]
+    public void Lose_DecliningTheReviveShowsTheLostResult_ArmourTakesTheHitFirst()
+    {
+        Game.ToLobby();
+        GameData.Instance._playerData._charDfLV = 2;
+        Battle.Start(1);
+        Assert.True(Battle.RunUntil(() => GameData.Instance.StageMN._armorNum == 0, 60, false));
+        Assert.True(Game.Sees("Toast/ToastText: The armour blocked the hit."));
+        Assert.Equal(8, GameData.Instance.StageMN._charHP);
+        Assert.True(Battle.RunUntil(() => Battle.Notice("Watch an ad to get back half of the castle HP?"), 60, false));
+        Player.Tap("NoticeNo", "OnClick");
+        Player.Wait(1);
+        Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Failed"));
+    }
+
+    [Fact]
+    public void Pause_BackKeyPausesAndResumes_GiveUpBeforeTheTutorialEndsIsAWin_AfterItADraw()
+    {
+        Game.ToLobby();
+        Battle.Start(1);
+        Player.Back();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Game.Sees("Notice/NoticeTitle: Pause"));
+        Player.Back();
+        Assert.Equal(1f, Time.timeScale);
+
+        Player.Back();
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(0.5f);
+        Player.Tap("NoticeNo", "OnClick");
+        Player.Wait(1);
+        Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Clear"));
+
+        Player.Tap("ResultOk", "OnClick");
+        Player.Wait(1);
+        Battle.Start(2);
+        Player.Back();
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(0.5f);
+        Player.Tap("NoticeNo", "OnClick");
+        Player.Wait(1);
+        Assert.True(Game.Sees("Notice/NoticeText: You gave up the stage."));
+        Player.Tap("NoticeOk", "OnClick");
+        Player.Wait(1);
+        Assert.NotNull(Host.Find("Lobby"));
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Restart_FromTheGiveUpNotice_WithAnInterstitialOrWithNoAds(bool removeAds)
+    {
+        Game.ToLobby();
+        GameData.Instance._playerData._nowStage = 5;
+        GameData.Instance._playerData.removeAds = removeAds;
+        GameData.Instance._interAdsRate = 1f;
+        Battle.Start(1);
+        Battle.RunUntil(() => GameData.Instance.StageMN._unitNumMaxSave - GameData.Instance.StageMN._unitNumMax > 0, 10, false);
+
+        var ad = GameData.Instance._adsManager._admobMN.interstitial;
+        Player.Back();
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(0.5f);
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(2f);
+        Assert.Equal(removeAds, ad == GameData.Instance._adsManager._admobMN.interstitial);
+        Assert.Equal(0, GameData.Instance.StageMN._unitNumMaxSave - GameData.Instance.StageMN._unitNumMax);
+        Assert.Equal(1f, Time.timeScale);
+        GameData.Instance._interAdsRate = 0.3f;
+    }
+}
