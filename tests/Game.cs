@@ -74,6 +74,20 @@ public static class Battle
         return done();
     }
 
+    public static void Fire(Vector3 at)
+    {
+        Player.Touch(at.x, at.y);
+        Player.Wait(0.4f);
+        Player.Release();
+    }
+
+    /// <summary>Frame by frame, until the condition holds.</summary>
+    public static bool StepUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += Host.Step) Host.Frame();
+        return done();
+    }
+
     public static bool Notice(string text) => Host.Find("Notice") != null && GameData.Instance.UIMN._uiLabel[10].text == text;
     public static bool Result() => Host.Find("ResultPop") != null;
 }

@@ -1,0 +1,186 @@
+using System.Linq;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using Xunit;
+
+public class MissileTests
+{
+    static void Stock(int kind, int amount)
+    {
+        var a = GameData.Instance._playerData._ammoData[kind];
+        a.amount = amount;
+        GameData.Instance._playerData._ammoData[kind] = a;
+    }
+
+    static EnemyST Spawn(int kind, float x)
+    {
+        var pos = GameData.Instance.StageMN._enemyPosList[0].position;
+        GameData.Instance.StageMN.MakeUnit(kind, new Vector3(x, pos.y - 0.5f, 0));
+        var e = GameData.Instance.StageMN._nowEnemyList.Last();
+        Battle.RunUntil(() => false, 0.5f, false);
+        return e;
+    }
+
+    /// <summary>Finger down on the field, the missile button pressed, aim at the point, let go.</summary>
+    static void FireMissile(int index, Vector3 at)
+    {
+        Player.Touch(at.x, at.y);
+        Player.Tap("PlayMissile" + index, "SetNowAmmo");
+        Assert.True(Time.timeScale < 0.2f);
+        Assert.NotNull(Host.Find("SlowMotion"));
+        Player.Touch(at.x, at.y);
+        Player.Wait(0.5f);
+        Player.Release();
+        Player.Tap("PlayMissile" + index, "SetNowAmmoRelease");
+    }
+
+    [Fact]
+    public void Missiles_PenetrateSlowIceAndPoison_StockDrops_NoneLeftOffersAnAdForTwo_NormalShellsAgain()
+    {
+        Game.ToLobby();
+        for (int k = 1; k <= 4; k++) Stock(k, 1);
+        Battle.Start(1);
+        var slime = Spawn(0, 0);
+
+        FireMissile(1, slime.transform.position);
+        Assert.Equal(0, GameData.Instance._playerData._ammoData[1].amount);
+        Assert.Contains(GameData.Instance.AmmoMN._nowAmmoList, a => a._nowAmmoType == 1 && a._colllider.isTrigger);
+        Battle.RunUntil(() => slime == null, 2, false);
+        Assert.True(slime == null);
+
+        var states = new[] { EnemyST.PlayerStateChk.slow, EnemyST.PlayerStateChk.ice, EnemyST.PlayerStateChk.poision };
+        for (int k = 2; k <= 4; k++)
+        {
+            var golem = Spawn(5, 0);
+            Battle.RunUntil(() => GameData.Instance.FireMN._fireReady && !GameData.Instance.AmmoMN._nowAmmoList.Any(), 3, false);
+            FireMissile(k, golem.transform.position);
+            Assert.Equal(0, GameData.Instance._playerData._ammoData[k].amount);
+            Assert.True(Battle.RunUntil(() => golem.NowStateChk == states[k - 2], 2, false));
+            Assert.Equal(GameData.Instance.AmmoMN.GetAmmo2Value(), golem._timerForStateChkLim);
+            if (k == 3) Assert.Equal(0f, golem._charMV);
+            GameData.Instance.StageMN.DeleteUnit(golem);
+        }
+
+        Player.Touch(0, 0);
+        Player.Tap("PlayMissile2", "SetNowAmmo");
+        Assert.True(Game.Sees("Notice/NoticeText: Slow missile is out of stock. / Watch an ad to get 2?"));
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(1);
+        Assert.Equal(2, GameData.Instance._playerData._ammoData[2].amount);
+        Assert.Equal(1, GameData.Instance.StageMN.adsMissile);
+
+        Player.Tap("PlayMissile0", "SetNowAmmo");
+        Assert.Equal(MnAmmo.AmmoType.normal, GameData.Instance.AmmoMN._nowAmmoType);
+    }
+
+    [Fact]
+    public void MonsterSkills_ArcherAndBossesFireAtTheLine_HealerHeals_RunnerSpeedsUp_WeakPointDoublesTheNextHit()
+    {
+        Game.ToLobby();
+        Battle.Start(1);
+        GameData.Instance.StageMN._use = false;
+        int hp = GameData.Instance.StageMN._charHP;
+        Spawn(3, -0.4f);
+        Assert.True(Battle.RunUntil(() => GameData.Instance.StageMN._charHP < hp, 10, false));
+        Assert.Empty(GameData.Instance.AmmoMN._nowEnemyAmmoList1);
+
+        var slime = Spawn(0, 0.3f);
+        Spawn(4, 0.3f);
+        slime.SetDamage(1, slime.transform.position);
+        Assert.Equal(1, slime._charHP);
+        Assert.True(Battle.RunUntil(() => slime._charHP == 2, 6, false));
+
+        var runner = Spawn(9, -0.2f);
+        Assert.True(Battle.RunUntil(() => runner._charMVSave == 60, 4, false));
+
+        GameData.Instance.StageMN._charHP = 100;
+        GameData.Instance.StageMN.MakeBossUnit(2);
+        Battle.RunUntil(() => false, 0.5f, false);
+        var wizard = GameData.Instance.StageMN._nowEnemyList.Last();
+        Assert.True(Battle.RunUntil(() => GameData.Instance.AmmoMN._nowEnemyAmmoList1.Any(m => m.index == 1), 6, false));
+        Assert.True(Battle.RunUntil(() => wizard._bossWeakPoint.Any(w => w.activeSelf), 6, false));
+        wizard._bossWeakChk = true;
+        int before = wizard._charHP;
+        wizard.SetDamage(1, wizard.transform.position);
+        Assert.Equal(before - 2, wizard._charHP);
+        GameData.Instance.StageMN.DeleteUnit(wizard);
+
+        hp = GameData.Instance.StageMN._charHP;
+        GameData.Instance.StageMN.MakeBossUnit(3);
+        Assert.True(Battle.RunUntil(() => GameData.Instance.StageMN._charHP < hp, 10, false));
+    }
+
+    [Fact]
+    public void Armour_BouncesShellsUntilItBreaks_IceArmourSlowsThem_BombAndHappyMonsterDeaths()
+    {
+        Game.ToLobby();
+        Battle.Start(1);
+        GameData.Instance.StageMN._use = false;
+        var shield = Spawn(2, 0);
+        var armor = shield.GetComponentInChildren<CharDefence>();
+        Battle.Fire(shield.transform.position);
+        Assert.True(Battle.StepUntil(() => !armor.gameObject.activeSelf, 3));
+        Assert.Equal(shield._charHpSave, shield._charHP);
+        Assert.True(Battle.RunUntil(() => shield == null, 10, true));
+
+        var ice = Spawn(8, 0);
+        Battle.RunUntil(() => GameData.Instance.FireMN._fireReady && !GameData.Instance.AmmoMN._nowAmmoList.Any(), 3, false);
+        Battle.Fire(ice.transform.position);
+        Assert.True(Battle.StepUntil(() => GameData.Instance.AmmoMN._nowAmmoList.Any(a => a._nowCharMV == GameData.Instance.SkillMN.SkillMisileSpeed() * 0.8f), 3));
+        GameData.Instance.StageMN.DeleteUnit(ice);
+
+        var bomb = Spawn(6, 0);
+        var explosion = bomb._BombMonObj;
+        Assert.True(Battle.RunUntil(() => bomb == null, 10, true));
+        Assert.True(explosion == null);
+
+        long coins = GameData.Instance._playerData._totCoin;
+        var happy = Spawn(7, 0);
+        Assert.True(Battle.RunUntil(() => happy == null, 10, true));
+        Assert.InRange(GameData.Instance._playerData._totCoin - coins, 50, 60);
+    }
+
+    [Fact]
+    public void BattleSupply_FromStageNine_PausesTheStart_BonusByAd_OrWithout_OrAFailedAd()
+    {
+        Game.ToLobby();
+        GameData.Instance._playerData._nowStage = 9;
+        GameData.Instance._playerData._specialProduct[0] = 1;
+        GameData.Instance.StageMN.ResetStageBtnValue();
+        Player.Wait(1);
+        Battle.Start(9);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Game.Sees("PlaySupplyPop/PlaySupplyText: Bonus missiles of your special packs are ready!"));
+        Assert.True(Game.Sees("Play/BonusMissile: + 2"));
+        Player.Wait(2.5f);
+        Player.Tap("MnReward", "PlaySupplyAds", "2");
+        Player.Wait(1);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(Host.Find("PlaySupplyPop"));
+        Assert.Equal(20, GameData.Instance.StageMN._charHP);
+
+        Player.Back();
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(0.5f);
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(2);
+        Player.Tap("MnReward", "PlaySupplyAds", "1");
+        Player.Wait(1);
+        Assert.Equal(GameData.Instance._playerData._charAnLV + 4, GameData.Instance.AmmoMN._ammoNumSave);
+
+        GameData.Instance.StageMN.StageRestart();
+        Player.Wait(2);
+        RewardBasedVideoAd.SkipNext = true;
+        Player.Tap("MnReward", "PlaySupplyAds", "0");
+        Player.Wait(1);
+        Assert.True(Game.Sees("Toast/ToastText: The ad is not ready yet."));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0, GameData.Instance.StageMN._playBonus0);
+
+        GameData.Instance.StageMN.StageRestart();
+        Player.Wait(2);
+        Player.Tap("MnReward", "PlaySupplyCancle");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(10, GameData.Instance.StageMN._charHP);
+    }
+}
