@@ -211,6 +211,8 @@ public static class Scene
 
         // Missile buttons in battle (index 0 normal shells, 1-4 missiles)
         ammo._playAmmoBtn = Scale("PlayMissiles", play, false);
+        ammo._playAmmoBtn.from = Vector3.one;
+        ammo._playAmmoBtn.to = new Vector3(1.1f, 1.1f, 1);
         ammo._playObj = Go("PlayObj", play);
         ammo._fireGate = Go("FireGate", play, 0, 0, false);
         ammo._concernScale = Go("SlowMotion", play, 0, 0, false);
