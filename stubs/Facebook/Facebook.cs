@@ -33,8 +33,8 @@ namespace Facebook.Unity
         {
             bool cancel = CancelNextLogin;
             CancelNextLogin = false;
-            if (!cancel)
-                AccessToken.CurrentAccessToken = new AccessToken { TokenString = "token-" + SystemInfo.deviceUniqueIdentifier, UserId = "fbuser", Permissions = new List<string>(permissions) };
+            AccessToken.CurrentAccessToken = cancel ? null
+                : new AccessToken { TokenString = "token-" + SystemInfo.deviceUniqueIdentifier, UserId = "fbuser", Permissions = new List<string>(permissions) };
             callback(new LoginResult(cancel ? null : AccessToken.CurrentAccessToken));
         }
 
