@@ -101,20 +101,14 @@ public class BattleTests
         Player.Back();
         Assert.Equal(1f, Time.timeScale);
 
-        Player.Back();
-        Player.Tap("NoticeYes", "OnClick");
-        Player.Wait(0.5f);
-        Player.Tap("NoticeNo", "OnClick");
+        Battle.GiveUp(false);
         Player.Wait(1);
         Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Clear"));
 
         Player.Tap("ResultOk", "OnClick");
         Player.Wait(1);
         Battle.Start(2);
-        Player.Back();
-        Player.Tap("NoticeYes", "OnClick");
-        Player.Wait(0.5f);
-        Player.Tap("NoticeNo", "OnClick");
+        Battle.GiveUp(false);
         Player.Wait(1);
         Assert.True(Game.Sees("Notice/NoticeText: You gave up the stage."));
         Player.Tap("NoticeOk", "OnClick");
@@ -135,10 +129,7 @@ public class BattleTests
         Battle.RunUntil(() => GameData.Instance.StageMN._unitNumMaxSave - GameData.Instance.StageMN._unitNumMax > 0, 10, false);
 
         var ad = GameData.Instance._adsManager._admobMN.interstitial;
-        Player.Back();
-        Player.Tap("NoticeYes", "OnClick");
-        Player.Wait(0.5f);
-        Player.Tap("NoticeYes", "OnClick");
+        Battle.GiveUp(true);
         Player.Wait(2f);
         Assert.Equal(removeAds, ad == GameData.Instance._adsManager._admobMN.interstitial);
         Assert.Equal(0, GameData.Instance.StageMN._unitNumMaxSave - GameData.Instance.StageMN._unitNumMax);

@@ -27,13 +27,19 @@ public static class Game
         Player.Wait(4);
     }
 
-    /// <summary>A new player, logged in, in the lobby.</summary>
-    public static void ToLobby()
+    /// <summary>A new player, logged in, at "touch to start".</summary>
+    public static void Login()
     {
         NewData();
         Load();
         Player.Tap("FacebookMN", "FacebookLogin");
         Player.Wait(1);
+    }
+
+    /// <summary>A new player, logged in, in the lobby.</summary>
+    public static void ToLobby()
+    {
+        Login();
         Player.Tap("MnGame", "SetStartPlayLobby");
         Player.Wait(1);
     }
@@ -72,6 +78,15 @@ public static class Battle
             Player.Wait(0.5f);
         }
         return done();
+    }
+
+    /// <summary>The back key pauses; give up; then the give-up notice's first (restart) or second button.</summary>
+    public static void GiveUp(bool restart)
+    {
+        Player.Back();
+        Player.Tap("NoticeYes", "OnClick");
+        Player.Wait(0.5f);
+        Player.Tap(restart ? "NoticeYes" : "NoticeNo", "OnClick");
     }
 
     public static void Fire(Vector3 at)

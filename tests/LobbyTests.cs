@@ -144,11 +144,8 @@ public class LobbyTests
     [Fact]
     public void SupplyBox_FromStageSix_ReadyClaimedCountsDownAgain_DoubledByAd_PlainWhenTheAdFails()
     {
-        Game.NewData();
-        Game.Load();
+        Game.Login();
         GameData.Instance._playerData._nowStage = 6;
-        Player.Tap("FacebookMN", "FacebookLogin");
-        Player.Wait(1);
         Player.Tap("MnGame", "SetStartPlayLobby");
         Player.Wait(3);
         Assert.True(Game.Sees("SupplyBoxPop/SupplyReward: 600 coins"));

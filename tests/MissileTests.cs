@@ -159,10 +159,7 @@ public class MissileTests
         Assert.Null(Host.Find("PlaySupplyPop"));
         Assert.Equal(20, GameData.Instance.StageMN._charHP);
 
-        Player.Back();
-        Player.Tap("NoticeYes", "OnClick");
-        Player.Wait(0.5f);
-        Player.Tap("NoticeYes", "OnClick");
+        Battle.GiveUp(true);
         Player.Wait(2);
         Player.Tap("MnReward", "PlaySupplyAds", "1");
         Player.Wait(1);

@@ -57,10 +57,7 @@ public class StoreTests
     [Fact]
     public void Mailbox_ServerMessagesBecomeRows_TakingOneGrantsItRemovesItAndRedraws_SaveRestore()
     {
-        Game.NewData();
-        Game.Load();
-        Player.Tap("FacebookMN", "FacebookLogin");
-        Player.Wait(1);
+        Game.Login();
         var notice = FirebaseDatabase.DefaultInstance.RootReference.Child("Notice").Child(GameData.Instance._userCode);
         notice.Child("1").SetValueAsync(new Dictionary<string, object> { { "type", 0 }, { "value", "500" }, { "msg", "Welcome gift" } });
         notice.Child("2").SetValueAsync(new Dictionary<string, object> { { "type", 1 }, { "value", "30" }, { "msg", "" } });

@@ -85,10 +85,8 @@ namespace Firebase.Database
         public string Key { get; }
         public bool Exists => _t != null && _t.Type != JTokenType.Null;
         public object Value => _t is JValue v ? v.Value : _t?.ToString();
-        public long ChildrenCount => _t is JObject o ? o.Count : 0;
         public IEnumerable<DataSnapshot> Children => _t is JObject o ? o.Properties().Select(p => new DataSnapshot(p.Name, p.Value)).ToList() : new List<DataSnapshot>();
         public DataSnapshot Child(string path) => new DataSnapshot(path, _t is JObject o ? o[path] : null);
-        public string GetRawJsonValue() => _t?.ToString(Newtonsoft.Json.Formatting.None);
     }
 }
 
@@ -101,13 +99,11 @@ namespace Firebase.Auth
     public sealed class FirebaseAuth
     {
         public static FirebaseAuth DefaultInstance { get; } = new FirebaseAuth();
-        public FirebaseUser CurrentUser { get; private set; }
         /// <summary>Signs in with the Facebook token; the user is named after it.</summary>
         public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
         {
             if (string.IsNullOrEmpty(credential.token)) return Task.FromException<FirebaseUser>(new InvalidOperationException("no token"));
-            CurrentUser = new FirebaseUser { UserId = "fb-" + credential.token };
-            return Task.FromResult(CurrentUser);
+            return Task.FromResult(new FirebaseUser { UserId = "fb-" + credential.token });
         }
     }
 }

@@ -14,7 +14,6 @@ namespace GoogleMobileAds.Api
     }
 
     public class Reward : EventArgs { public string Type = "reward"; public double Amount = 1; }
-    public class AdFailedToLoadEventArgs : EventArgs { public string Message; }
     public enum AdPosition { Top, Bottom }
     public class AdSize { public static readonly AdSize Banner = new AdSize(); }
 
@@ -43,7 +42,6 @@ namespace GoogleMobileAds.Api
         bool _loaded;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public void LoadAd(AdRequest request, string adUnitId) => _loaded = true;
         public bool IsLoaded() => _loaded;
         public void Show()

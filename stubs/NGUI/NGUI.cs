@@ -26,10 +26,7 @@ public class UIBasicSprite : UIWidget
     public float fillAmount = 1f;
 }
 
-public class UISprite : UIBasicSprite
-{
-    public string spriteName = "";
-}
+public class UISprite : UIBasicSprite { }
 
 public class UIPanel : MonoBehaviour
 {
@@ -44,8 +41,6 @@ public abstract class UITweener : MonoBehaviour
     public bool ignoreTimeScale = true;
     float _factor;
     bool _forward = true;
-
-    public float tweenFactor { get => _factor; set { _factor = Mathf.Clamp01(value); Sample(_factor); } }
 
     protected abstract void Sample(float factor);
 

@@ -44,7 +44,6 @@ namespace UnityEngine
         public override int GetHashCode() => (x, y, z).GetHashCode();
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Reflect(Vector3 dir, Vector3 normal) { var n = normal; return dir - 2f * Dot(dir, n) * n; }
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
@@ -71,13 +70,8 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Abs(float f) => Math.Abs(f);
-        public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
 
     public static class Random
@@ -85,7 +79,6 @@ namespace UnityEngine
         static System.Random _rng = new System.Random();
         /// <summary>Seeds the generator (for repeatable runs).</summary>
         public static void InitState(int seed) => _rng = new System.Random(seed);
-        public static float value => (float)_rng.NextDouble();
         public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
     }

@@ -26,8 +26,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Host.Instantiate(original);
         public static void Destroy(Object obj) => Host.Destroy(obj);
-        public static void Destroy(Object obj, float t) => Host.Destroy(obj);
-        public static void DontDestroyOnLoad(Object obj) { }
     }
 
     public sealed class GameObject : Object
@@ -156,7 +154,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public Transform Find(string n) => children.Find(c => c.name == n);
 
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
@@ -171,8 +168,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 eulerAngles { get => localEulerAngles; set => localEulerAngles = value; }
-
         // Rotation about z only, as a 2D game uses it; positions of children ignore it.
         public Vector3 up
         {
@@ -184,7 +179,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled => enabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -194,13 +188,5 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        public void StopAllCoroutines() => Host.StopCoroutines(this);
-        public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time));
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            SendMessage(methodName);
-        }
-        public static void print(object message) => Debug.Log(message);
     }
 }

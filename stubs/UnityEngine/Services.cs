@@ -74,13 +74,10 @@ namespace UnityEngine
         static void Set(string key, object v) { Data[key] = v; Save(); }
         public static void Save() => File.WriteAllText(_file, Newtonsoft.Json.JsonConvert.SerializeObject(Data));
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
         public static void SetInt(string key, int v) => Set(key, (long)v);
-        public static void SetFloat(string key, float v) => Set(key, (double)v);
         public static void SetString(string key, string v) => Set(key, v);
         public static int GetInt(string key, int d = 0) => Data.TryGetValue(key, out var v) && v is long l ? (int)l : d;
-        public static float GetFloat(string key, float d = 0) => Data.TryGetValue(key, out var v) && v is double x ? (float)x : d;
         public static string GetString(string key, string d = "") => Data.TryGetValue(key, out var v) && v is string s ? s : d;
     }
 
@@ -160,7 +157,6 @@ namespace UnityEngine
         }
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture => new Texture2D(Screen.width, Screen.height);
-        public bool isDone => true;
         public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s);
     }
 
@@ -175,10 +171,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public readonly List<string> Triggers = new List<string>();
-        public void SetTrigger(string name) => Triggers.Add(name);
+        public void SetTrigger(string name) { }
         public void SetFloat(string name, float value) { }
-        public void SetBool(string name, bool value) { }
     }
 
     public class AudioClip : Object { }
@@ -231,7 +225,7 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.SocialPlatforms.GameCenter { internal static class GameCenterPlatform { } }
 namespace UnityEngine.SocialPlatforms.Impl { internal static class Local { } }
-namespace UnityEngine.SceneManagement { public static class SceneManager { public static void LoadScene(int index) => Host.Reload(); } }
+namespace UnityEngine.SceneManagement { public static class SceneManager { } }
 
 namespace UnityEngine.Analytics
 {
@@ -248,12 +242,10 @@ namespace UnityEngine.Networking
     public class UnityWebRequest
     {
         public string url;
-        public long responseCode;
         readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
         public UnityWebRequest(string url) { this.url = url; }
         public AsyncOperation Send()
         {
-            responseCode = 200;
             _headers["Date"] = DateTime.UtcNow.ToString("R");
             return new AsyncOperation();
         }
