@@ -69,7 +69,7 @@ public class BattleTests
 
         Assert.True(Battle.RunUntil(Battle.Result, 60, false));
         Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Failed"));
-        Player.Tap("ResultOk", "OnClick");
+        Player.Back();
         Player.Wait(1);
         Assert.Equal(1, GameData.Instance._playerData._nowStage);
         Assert.True(Game.Sees("2/Lock: LOCK"));

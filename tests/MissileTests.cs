@@ -56,7 +56,8 @@ public class MissileTests
             FireMissile(k, golem.transform.position);
             Assert.Equal(0, GameData.Instance._playerData._ammoData[k].amount);
             Assert.True(Battle.RunUntil(() => golem.NowStateChk == states[k - 2], 2, false));
-            Assert.Equal(GameData.Instance.AmmoMN.GetAmmo2Value(), golem._timerForStateChkLim);
+            var levelTime = new[] { GameData.Instance.AmmoMN.GetAmmo2Value(), GameData.Instance.AmmoMN.GetAmmo3Value(), GameData.Instance.AmmoMN.GetAmmo4Value() };
+            Assert.Equal(levelTime[k - 2], golem._timerForStateChkLim);
             if (k == 3) Assert.Equal(0f, golem._charMV);
             GameData.Instance.StageMN.DeleteUnit(golem);
         }
@@ -176,8 +177,10 @@ public class MissileTests
 
         GameData.Instance.StageMN.StageRestart();
         Player.Wait(2);
-        Player.Tap("MnReward", "PlaySupplyCancle");
+        Player.Back();
+        Player.Wait(0.1f);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Null(Host.Find("PlaySupplyPop"));
         Assert.Equal(10, GameData.Instance.StageMN._charHP);
     }
 }
