@@ -85,6 +85,7 @@ public class LobbyTests
     {
         Game.ToLobby();
         Player.Show("SlotPop", true);
+        GameData.Instance._nowReelAds = 0;
         GameData.Instance.SlotMN.rillValueList = new List<float>(weights);
     }
 
