@@ -70,33 +70,32 @@ public static class Player
         return list;
     }
 
-    /// <summary>Runs one command line; false at an unknown command.</summary>
-    public static bool Run(string line)
+    /// <summary>Runs one command line; says so at an unknown or malformed one.</summary>
+    public static void Run(string line)
     {
         var w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0 || w[0].StartsWith("#")) return true;
+        if (w.Length == 0 || w[0].StartsWith("#")) return;
         Console.WriteLine("> " + line.Trim());
         float F(int i) => float.Parse(w[i], CultureInfo.InvariantCulture);
         try
         {
             switch (w[0])
             {
-                case "wait": Wait(F(1)); return true;
-                case "tap": Tap(w[1], w[2], w.Length > 3 ? w[3] : null); return true;
-                case "show": Show(w[1], true); return true;
-                case "hide": Show(w[1], false); return true;
-                case "touch": Touch(F(1), F(2)); return true;
-                case "release": Release(); return true;
-                case "back": Back(); return true;
-                case "look": foreach (var l in Look()) Console.WriteLine("  " + l); return true;
+                case "wait": Wait(F(1)); return;
+                case "tap": Tap(w[1], w[2], w.Length > 3 ? w[3] : null); return;
+                case "show": Show(w[1], true); return;
+                case "hide": Show(w[1], false); return;
+                case "touch": Touch(F(1), F(2)); return;
+                case "release": Release(); return;
+                case "back": Back(); return;
+                case "look": foreach (var l in Look()) Console.WriteLine("  " + l); return;
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
         {
             Console.WriteLine("(what? " + line.Trim() + ")");
-            return false;
+            return;
         }
         Console.WriteLine("(unknown command: " + w[0] + ")");
-        return false;
     }
 }

@@ -72,11 +72,6 @@ namespace UnityEngine
             foreach (var c in comps) if (c is T t && !c.destroyed) return t;
             return default;
         }
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
         public T GetComponentInChildren<T>()
         {
             var t = GetComponent<T>();
@@ -123,7 +118,6 @@ namespace UnityEngine
         public override string name { get => go.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public bool CompareTag(string t) => go.tag == t;
         public void SendMessage(string methodName) => go.SendMessage(methodName, null);
