@@ -8,28 +8,50 @@ using UnityEngine;
 public static class Player
 {
     static Vector3 _finger;
+    static GameObject _pressed;
 
     static void Frame() => Host.Frame();
 
-    static GameObject Named(string name, bool activeOnly)
-        => activeOnly ? Host.Find(name) : Host.Objects.FirstOrDefault(g => g.name == name);
-
     public static void Wait(float seconds) => Host.RunSeconds(seconds);
 
-    public static void Tap(string name, string method, string arg = null)
+    /// <summary>The depth of the panel that draws a GameObject (0: the screens under every popup).</summary>
+    static int Depth(Transform t)
     {
-        var go = Named(name, true);
-        if (go == null) { Console.WriteLine("(no active " + name + ")"); return; }
-        object a = arg == null ? null : int.TryParse(arg, out int n) ? n : arg;
-        go.SendMessage(method, a);
+        for (; t != null; t = t.parent) if (t.GetComponent<UIPanel>() != null) return t.GetComponent<UIPanel>().depth;
+        return 0;
+    }
+
+    /// <summary>The visible button NAME, as NGUI's touch finds it: active, of non-zero scale, with a collider tagged Button,
+    /// and no open modal popup drawn over it.</summary>
+    static GameObject Button(string name)
+    {
+        var go = Host.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.CompareTag("Button") && g.GetComponent<Collider>() != null
+            && g.transform.lossyScale.x != 0 && g.transform.lossyScale.y != 0
+            && !Host.Objects.Any(p => p.activeInHierarchy && p.GetComponent<UIPanel>() != null && p.GetComponent<Collider>() != null && p.GetComponent<UIPanel>().depth > Depth(g.transform)));
+        if (go == null) Console.WriteLine("(no button " + name + ")");
+        return go;
+    }
+
+    /// <summary>A tap on a button: NGUI's press, release and click events, nothing else.</summary>
+    public static void Tap(string name)
+    {
+        var go = Button(name);
+        if (go == null) return;
+        UICamera.Notify(go, "OnPress", true);
+        UICamera.Notify(go, "OnPress", false);
+        UICamera.Notify(go, "OnClick", null);
         Frame();
     }
 
-    public static void Show(string name, bool active)
+    /// <summary>Finger down on a button; it stays down until release (a touch moves it onto the field).</summary>
+    public static void Press(string name)
     {
-        var go = Named(name, false);
-        if (go == null) { Console.WriteLine("(no " + name + ")"); return; }
-        go.SetActive(active);
+        var go = Button(name);
+        if (go == null) return;
+        _pressed = go;
+        UICamera.lastHit = new RaycastHit { collider = go.GetComponent<Collider>(), point = go.transform.position };
+        Input.SetFinger(true, Input.mousePosition);
+        UICamera.Notify(go, "OnPress", true);
         Frame();
     }
 
@@ -46,6 +68,8 @@ public static class Player
     public static void Release()
     {
         Input.SetFinger(false, Input.mousePosition);
+        if (_pressed != null) UICamera.Notify(_pressed, "OnPress", false);
+        _pressed = null;
         Frame();
     }
 
@@ -82,9 +106,8 @@ public static class Player
             switch (w[0])
             {
                 case "wait": Wait(F(1)); return;
-                case "tap": Tap(w[1], w[2], w.Length > 3 ? w[3] : null); return;
-                case "show": Show(w[1], true); return;
-                case "hide": Show(w[1], false); return;
+                case "tap": Tap(w.Length == 2 ? w[1] : throw new FormatException()); return;
+                case "press": Press(w.Length == 2 ? w[1] : throw new FormatException()); return;
                 case "touch": Touch(F(1), F(2)); return;
                 case "release": Release(); return;
                 case "back": Back(); return;

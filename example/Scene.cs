@@ -25,12 +25,40 @@ public static class Scene
     static UILabel Label(string name, Transform parent, string text = "", float x = 0, float y = 0) { var l = Add<UILabel>(name, parent, x, y); l.text = text; return l; }
     static UISprite Sprite(string name, Transform parent) => Add<UISprite>(name, parent);
 
-    static UIButtonMessage Button(string name, Transform parent, GameObject target, string function)
+    /// <summary>What NGUI's touch can hit: a collider, tagged as the game's buttons are.</summary>
+    static GameObject Clickable(GameObject g)
     {
-        var b = Add<UIButtonMessage>(name, parent);
+        g.tag = "Button";
+        if (g.GetComponent<Collider>() == null) g.AddComponent<Collider>();
+        return g;
+    }
+
+    static UIButtonMessage Wire(GameObject g, GameObject target, string function, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
+    {
+        var b = Clickable(g).AddComponent<UIButtonMessage>();
         b.target = target;
         b.functionName = function;
+        b.trigger = trigger;
         return b;
+    }
+
+    static UIButtonMessage Button(string name, Transform parent, GameObject target, string function) => Wire(Go(name, parent), target, function);
+
+    /// <summary>NGUI's UIButton whose onClick calls method with the value set in the inspector.</summary>
+    static void ValueButton(GameObject g, MonoBehaviour target, string method, int value)
+    {
+        var d = new EventDelegate(target, method);
+        d.parameters[0].value = value;
+        Clickable(g).AddComponent<UIButton>().onClick.Add(d);
+    }
+
+    /// <summary>A button that opens a popup as NGUI does: enables it and plays its TweenAlpha.</summary>
+    static void Opener(GameObject g, TweenAlpha pop)
+    {
+        var t = Clickable(g).AddComponent<UIPlayTween>();
+        t.tweenTarget = pop.gameObject;
+        t.ifDisabledOnPlay = UIPlayTween.EnableCondition.EnableThenPlay;
+        t.resetOnPlay = true;
     }
 
     static TweenScale Scale(string name, Transform parent, bool hidden)
@@ -41,10 +69,14 @@ public static class Scene
         return t;
     }
 
-    static TweenAlpha Popup(string name, Transform parent, bool active = false)
+    static int _depth;
+
+    /// <summary>A popup panel, drawn over those made before it; a modal one has a full-screen collider that stops touches going through.</summary>
+    static TweenAlpha Popup(string name, Transform parent, bool active = false, bool modal = true)
     {
         var g = Go(name, parent, 0, 0, active);
-        g.AddComponent<UIPanel>();
+        g.AddComponent<UIPanel>().depth = ++_depth;
+        if (modal) g.AddComponent<Collider>();
         var t = g.AddComponent<TweenAlpha>();
         t.enabled = false;
         return t;
@@ -61,6 +93,7 @@ public static class Scene
 
     public static void Build()
     {
+        _depth = 0;
         // Managers first (Awake order: sound before the skill list).
         var sound = Add<MnSound>("MnSound");
         var ui = Add<MnUI>("MnUI");
@@ -110,6 +143,9 @@ public static class Scene
         ui._tweenScaleList[12] = Scale("FacebookLogin", startPop.transform, true);
         Button("FacebookLoginButton", ui._tweenScaleList[12].transform, facebook.gameObject, "FacebookLogin");
         game._transitionAnim = Add<Animator>("Transition", startPop.transform);
+        var dot = Sprite("LoadingDot", startPop.transform).gameObject.AddComponent<DotAnim>();
+        dot._sprite = dot.GetComponent<UISprite>();
+        dot._timerLim = 0.3f;
 
         // Lobby
         var lobby = Go("Lobby", root).transform;
@@ -131,7 +167,11 @@ public static class Scene
         touch._botTPos.enabled = false;
         var map = Go("Map", lobby);
         ui._uiObj[17] = map;
-        for (int i = 0; i < 4; i++) ui._uiObj[20 + i] = Go("MapTheme" + (i + 1), lobby, 0, 0, false);
+        for (int i = 0; i < 4; i++)
+        {
+            ui._uiObj[20 + i] = Go("MapTheme" + (i + 1), lobby, 0, 0, false);
+            Label("ThemeName", ui._uiObj[20 + i].transform, "Theme " + (i + 1));
+        }
         var btnPool = Go("StageButtons", map.transform).transform;
         stage._stageBtnPool = btnPool;
         stage._targetObj = Go("StageTarget", map.transform).transform;
@@ -140,6 +180,8 @@ public static class Scene
         lobbyAmmo._ammoNum = Label("LobbyMissileNum", lobbyAmmo.transform);
         lobbyAmmo._iconList = Many("LobbyMissileIcon", lobbyAmmo.transform, 4);
         ammo._btnLobbyList.Add(lobbyAmmo);
+        Wire(lobbyAmmo.gameObject, null, "OpenAmmoPop");
+        Button("FirebaseTestButton", lobby, firebaseTest.gameObject, "SetData");
 
         // Battle screen and field
         var play = Go("Play", root, 0, 0, false).transform;
@@ -168,6 +210,8 @@ public static class Scene
         stage._armorImg = Go("ArmorImage", play, 0, 0, false);
         stage._armorNumText = Label("ArmorNum", play);
         ui._playerAnimator.Add(Add<Animator>("PlayerFace", play));
+        Button("Pause", play, stage.gameObject, "StagePaus");
+        Button("ArmorAds", play, stage.gameObject, "SetAdsHeal");
 
         var field = Go("Field", play).transform;
         FieldHit = Add<Collider>("FieldBG", field);
@@ -224,6 +268,8 @@ public static class Scene
             b._ammoNumber = Label("PlayMissileNum" + i, b.transform);
             b._items = Go("PlayMissileItems" + i, b.transform);
             ammo._playMisileLabel.Add(b);
+            Wire(b.gameObject, null, "SetNowAmmo", UIButtonMessage.Trigger.OnPress);
+            Wire(b.gameObject, null, "SetNowAmmoRelease", UIButtonMessage.Trigger.OnRelease);
             ammo._btnPlaySelected.Add(Go("PlayMissileSelected" + i, b.transform, 0, 0, false));
         }
 
@@ -304,6 +350,7 @@ public static class Scene
         ui._uiLabel[11] = Label("StageTitle", stagePop.transform);
         ui._uiLabel[13] = Label("StageText", stagePop.transform);
         ui._buttonList[3] = Button("StageStart", stagePop.transform, ui.gameObject, "SetUIForCombat");
+        Button("StageClose", stagePop.transform, ui.gameObject, "CloseStagePop");
         var stagePopSt = stagePop.gameObject.AddComponent<StagePopST>();
         game._stagePopSt = stagePopSt;
         for (int i = 0; i < 3; i++) stagePopSt._conditionText.Add(Label("StageCondition" + i, stagePop.transform));
@@ -320,6 +367,7 @@ public static class Scene
         ui._buttonList[1] = Button("NoticeYes", ui._uiObj[0].transform, ui.gameObject, "CloseNotice");
         ui._buttonList[0] = Button("NoticeNo", ui._uiObj[0].transform, ui.gameObject, "CloseNotice");
         ui._buttonList[2] = Button("NoticeOk", ui._uiObj[1].transform, ui.gameObject, "CloseNotice");
+        ui._uiObj[5] = Button("NoticeClose", notice.transform, ui.gameObject, "CloseNotice").gameObject;
 
         ui._tweenAlphaList[3] = Popup("Loading", root);
         Label("LoadingIcon", ui._tweenAlphaList[3].transform, "...");
@@ -332,12 +380,12 @@ public static class Scene
         ui._uiLabel[19] = Label("ResultSoul", result.transform);
         Button("ResultOk", result.transform, ui.gameObject, "CloseResultPop");
 
-        ui._tweenAlphaList[5] = SkillPop(root, game);
+        ui._tweenAlphaList[5] = SkillPop(root, ui);
 
-        ui._tweenAlphaList[6] = Popup("Toast", root);
+        ui._tweenAlphaList[6] = Popup("Toast", root, false, false);
         ui._uiLabel[7] = Label("ToastText", ui._tweenAlphaList[6].transform);
 
-        ui._tweenAlphaList[7] = SlotPop(root, slot, prefabs);
+        ui._tweenAlphaList[7] = SlotPop(root, slot, prefabs, ui);
 
         var supply = Popup("SupplyBoxPop", root);
         ui._tweenAlphaList[8] = supply;
@@ -349,6 +397,8 @@ public static class Scene
         var review = Popup("ReviewPop", root);
         ui._tweenAlphaList[10] = review;
         Label("ReviewText", review.transform, "Bazuka ★★★★★");
+        ValueButton(Go("ReviewRate", review.transform), ui, "AnswerReviewPop", 1);
+        ValueButton(Go("ReviewLater", review.transform), ui, "AnswerReviewPop", 0);
 
         var ammoPop = Popup("MissilePop", root);
         ui._tweenAlphaList[11] = ammoPop;
@@ -358,7 +408,7 @@ public static class Scene
             b.index = i;
             b._ammoNumber = Label("MissileNum" + i, b.transform);
             b._ammoText = Label("MissileText" + i, b.transform);
-            b._chargeBtn = Go("MissileBuy" + i, b.transform);
+            b._chargeBtn = Wire(Go("MissileBuy" + i, b.transform), b.gameObject, "BuyAmmo").gameObject;
             b._selectBtn = Go("MissileSelect" + i, b.transform, 0, 0, false);
             b._items = Go("MissileItems" + i, b.transform);
             b._tS = b.gameObject.AddComponent<TweenScale>();
@@ -366,17 +416,20 @@ public static class Scene
             b._tS.enabled = false;
             ammo._btnMisileMenuList.Add(b);
         }
+        Button("MissileClose", ammoPop.transform, ui.gameObject, "CloseAmmoPop");
 
         ui._tweenAlphaList[12] = Popup("MessagePop", root);
-        ui._tweenAlphaList[14] = Popup("LanguagePop", root);
         var mail = Popup("MailPop", root);
         ui._tweenAlphaList[15] = mail;
         firebase._rewardPool = Add<UIGrid>("MailGrid", mail.transform).transform;
         var row = Add<RewardObj>("RewardObj", prefabs);
         row.title = Label("MailTitle", row.transform);
         row.text = Label("MailText", row.transform);
-        Button("MailGet", row.transform, row.gameObject, "GetData");
+        Wire(row.gameObject, null, "GetData");
         firebase._rewardObj = row.gameObject;
+        var mailClose = Clickable(Go("MailClose", mail.transform)).AddComponent<UIButtonActivate>();
+        mailClose.target = mail.gameObject;
+        mailClose.state = false;
 
         var option = Popup("OptionPop", root);
         ui._tweenAlphaList[17] = option;
@@ -387,15 +440,53 @@ public static class Scene
         ui._uiSprite[2] = Sprite("SoundIcon", option.transform);
         ui._uiSprite[4] = Sprite("BatteryIcon", option.transform);
         ui._uiSprite[5] = Sprite("PushIcon", option.transform);
+        foreach (var f in new[] { "SetSoundOnOff", "SetBatteryOnOff", "SetNotifiOnOff", "CopyUserCode", "PostEmail", "ShareStart" })
+            Button("Option" + f, option.transform, game.gameObject, f);
+        foreach (var f in new[] { "ShowLeaderBoard", "ShowAchievements", "FaceBookLink", "TweeterLink", "SolvinixLink" })
+            Button("Option" + f, option.transform, social.gameObject, f);
+        Button("OptionClose", option.transform, ui.gameObject, "CloseOptionPop");
+        var language = Popup("LanguagePop", root);
+        ui._tweenAlphaList[14] = language;
+        foreach (var l in new[] { "English", "Korean", "Japanese", "ChineseSimplified", "ChineseTraditional" })
+            Button("Language" + l, language.transform, game.gameObject, "Language" + l);
+        Button("LanguageClose", language.transform, ui.gameObject, "CloseLanguagePop");
+        Opener(Go("OptionLanguage", option.transform), language);
 
-        ui._tweenAlphaList[18] = Popup("StorePop", root);
-        ui._tweenAlphaList[19] = Popup("SpecialStorePop", root);
-        ui._tweenAlphaList[24] = Popup("SpecialStorePop2", root);
+        var store = Popup("StorePop", root);
+        ui._tweenAlphaList[18] = store;
+        string[] products = { "StoreNoAds", "StoreDiamond1", "StoreDiamond2", "StoreDiamond3", "SpecialPackA", "SpecialPackS" };
+        for (int i = 0; i < 4; i++) ValueButton(Go(products[i], store.transform), reward, "BuyProduct", i);
+        Button("StoreRestore", store.transform, iap.gameObject, "RestorePurchase");
+        Button("StoreClose", store.transform, ui.gameObject, "CloseStorePop");
+        var special = Popup("SpecialStorePop", root);
+        var special2 = Popup("SpecialStorePop2", root);
+        ui._tweenAlphaList[19] = special;
+        ui._tweenAlphaList[24] = special2;
+        ValueButton(Go(products[4], special.transform), reward, "BuyProduct", 4);
+        Opener(Go("SpecialPackNext", special.transform), special2);
+        ValueButton(Go(products[5], special2.transform), reward, "BuyProduct", 5);
+        Button("SpecialStoreClose", special.transform, ui.gameObject, "CloseSpStorePop");
+        Button("SpecialStoreClose2", special2.transform, ui.gameObject, "CloseSpStorePop");
+        Opener(game._specialGift.gameObject, special);
 
         var playSupply = Popup("PlaySupplyPop", root);
         ui._tweenAlphaList[27] = playSupply;
         ui._uiLabel[42] = Label("PlaySupplyText", playSupply.transform);
         ui._tweenScaleList[7] = Scale("PlaySupplyButtons", playSupply.transform, true);
+        string[] bonuses = { "SupplyAttack", "SupplyShells", "SupplyCastle" };
+        for (int i = 0; i < 3; i++) ValueButton(Go(bonuses[i], ui._tweenScaleList[7].transform), reward, "PlaySupplyAds", i);
+        Button("SupplyGoOn", ui._tweenScaleList[7].transform, reward.gameObject, "PlaySupplyCancle");
+
+        // Lobby buttons that open the popups
+        Opener(Go("SkillButton", lobby), ui._tweenAlphaList[5]);
+        Opener(Go("SlotButton", lobby), ui._tweenAlphaList[7]);
+        Opener(Go("MailButton", lobby), mail);
+        Opener(Go("StoreButton", lobby), store);
+        Opener(Go("OptionButton", lobby), option);
+
+        // The loading screen and the notice over every other popup
+        ui._tweenAlphaList[3].GetComponent<UIPanel>().depth = 100;
+        notice.GetComponent<UIPanel>().depth = 101;
 
         // Inspector values
         game._gameVersion = "1.0";
@@ -435,6 +526,7 @@ public static class Scene
     static void StageButtonObj(int n, Transform pool)
     {
         var b = Add<StageButton>(n.ToString(), pool, 0, 400 * (n - 1));
+        Wire(b.gameObject, null, "OpenStagePop");
         b.mapNum = (n - 1) / 5;
         b._lockObj = Label("Lock", b.transform, "LOCK").gameObject;
         b._stageNum = Label("Num", b.transform, n.ToString());
@@ -524,11 +616,12 @@ public static class Scene
         e._timerForStateChkLim = 3;
     }
 
-    static TweenAlpha SkillPop(Transform root, MnGame game)
+    static TweenAlpha SkillPop(Transform root, MnUI ui)
     {
         var pop = Popup("SkillPop", root);
         var scroll = Add<UIScrollView>("SkillScroll", pop.transform);
         var grid = Add<UIGrid>("SkillGrid", scroll.transform);
+        var mnSkill = Add<MnSkill>("MnSkill");
         int[] normal = { 0, 1, 2, 3, 4 };
         int[] special = { 5, 6, 7, 8, 9, 13, 14, 15, 16, 17, 18, 19, 20, 21 };
         foreach (var list in new[] { normal, special })
@@ -541,14 +634,17 @@ public static class Scene
                 row._skillLV = Label("SkillLevel" + index, row.transform);
                 row._description = Label("SkillText" + index, row.transform);
                 row._upValue = Label("SkillCost" + index, row.transform);
+                ValueButton(Go("SkillUp" + index, row.transform), mnSkill, "Upgrade", index);
             }
-        var mnSkill = Add<MnSkill>("MnSkill");
         mnSkill._skillBtnPool = grid;
         mnSkill._skillMenuBtnList = Many("SkillTab", pop.transform, 2);
+        Button("SkillNormal", pop.transform, mnSkill.gameObject, "ShowNormalSkill");
+        Button("SkillSpecial", pop.transform, mnSkill.gameObject, "ShowSpecialSkill");
+        Button("SkillClose", pop.transform, ui.gameObject, "CloseSkillPop");
         return pop;
     }
 
-    static TweenAlpha SlotPop(Transform root, MnSlot slot, Transform prefabs)
+    static TweenAlpha SlotPop(Transform root, MnSlot slot, Transform prefabs, MnUI ui)
     {
         var pop = Popup("SlotPop", root);
         for (int r = 0; r < 5; r++)
@@ -572,6 +668,7 @@ public static class Scene
             slot._rillLockOutLine.Add(Go("BetOutline" + i, pop.transform, 0, 0, i == 0));
             var bet = Add<RillValueObj>("Bet" + i, pop.transform);
             bet._onObj = Go("BetOn" + i, bet.transform, 0, 0, i == 0);
+            ValueButton(bet.gameObject, slot, "RillValueSet", i);
             slot._rillValueSet.Add(bet);
         }
         slot._rillOpen = new List<bool> { true, true, false, false, false };
@@ -590,6 +687,9 @@ public static class Scene
         slot._anwserLineList = new List<GameObject>();
         slot._adBuff = Go("AdBuff", pop.transform);
         slot._adBuffText = Label("AdBuffText", slot._adBuff.transform);
+        Wire(slot._adBuff, slot.gameObject, "ShowAdBuff");
+        Button("Spin", pop.transform, slot.gameObject, "StartRillSet");
+        Button("SlotClose", pop.transform, ui.gameObject, "CloseSlotPop");
         return pop;
     }
 }

@@ -9,7 +9,7 @@ public class BattleTests
     public void StageMap_LockedStageOnlySaysSo_DragMovesTheMapWithinItsLimitsAndThemes_StageOneOpensItsPopup()
     {
         Game.ToLobby();
-        Player.Tap("2", "OpenStagePop");
+        Player.Tap("2");
         Assert.True(Game.Sees("Toast/ToastText: This stage is locked."));
         Assert.Null(Host.Find("StagePop"));
 
@@ -25,7 +25,7 @@ public class BattleTests
         Assert.Equal(GameData.Instance.TouchMN._minY, map.localPosition.y);
         Assert.NotNull(Host.Find("MapTheme4"));
 
-        Player.Tap("1", "OpenStagePop");
+        Player.Tap("1");
         var look = Player.Look();
         Assert.Contains("StagePop/StageTitle: Stage 1", look);
         Assert.Contains("StagePop/StageCondition0: Castle HP over 52%", look);
@@ -43,7 +43,7 @@ public class BattleTests
         Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Clear"));
         Assert.Equal(1, PlayGamesPlatform.Instance.Scores["CgkI_stage"]);
 
-        Player.Tap("ResultOk", "OnClick");
+        Player.Tap("ResultOk");
         Player.Wait(1);
         var look = Player.Look();
         Assert.Contains("Lobby/Coin: 50", look);
@@ -62,7 +62,7 @@ public class BattleTests
         Assert.True(Battle.RunUntil(() => Battle.Notice("Watch an ad to get back half of the castle HP?"), 60, false));
         Assert.Equal(0, GameData.Instance.StageMN._charHP);
 
-        Player.Tap("NoticeYes", "OnClick");
+        Player.Tap("NoticeYes");
         Player.Wait(1);
         Assert.Equal(5, GameData.Instance.StageMN._charHP);
         Assert.True(Game.Sees("Play/CastleHP: (5/10)"));
@@ -76,16 +76,24 @@ public class BattleTests
     }
 
     [Fact]
-    public void Lose_DecliningTheReviveShowsTheLostResult_ArmourTakesTheHitFirst()
+    public void Lose_DecliningTheReviveShowsTheLostResult_ArmourByAdAndBySkillTakeTheHitsFirst()
     {
         Game.ToLobby();
         GameData.Instance._playerData._charDfLV = 2;
         Battle.Start(1);
+        Player.Tap("ArmorAds");
+        Assert.True(Game.Sees("Notice/NoticeText: Watch an ad for an armour that blocks the next hit?"));
+        Player.Tap("NoticeYes");
+        Player.Wait(0.5f);
+        Assert.True(GameData.Instance.StageMN._armorUse);
+        Player.Tap("ArmorAds");
+        Assert.True(Game.Sees("Toast/ToastText: The armour can't be used now."));
         Assert.True(Battle.RunUntil(() => GameData.Instance.StageMN._armorNum == 0, 60, false));
+        Assert.False(GameData.Instance.StageMN._armorUse);
         Assert.True(Game.Sees("Toast/ToastText: The armour blocked the hit."));
-        Assert.Equal(8, GameData.Instance.StageMN._charHP);
+        Assert.Equal(10, GameData.Instance.StageMN._charHP);
         Assert.True(Battle.RunUntil(() => Battle.Notice("Watch an ad to get back half of the castle HP?"), 60, false));
-        Player.Tap("NoticeNo", "OnClick");
+        Player.Tap("NoticeNo");
         Player.Wait(1);
         Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Failed"));
     }
@@ -95,7 +103,7 @@ public class BattleTests
     {
         Game.ToLobby();
         Battle.Start(1);
-        Player.Back();
+        Player.Tap("Pause");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Game.Sees("Notice/NoticeTitle: Pause"));
         Player.Back();
@@ -105,13 +113,13 @@ public class BattleTests
         Player.Wait(1);
         Assert.True(Game.Sees("ResultPop/ResultTitle: Stage 1 Clear"));
 
-        Player.Tap("ResultOk", "OnClick");
+        Player.Tap("ResultOk");
         Player.Wait(1);
         Battle.Start(2);
         Battle.GiveUp(false);
         Player.Wait(1);
         Assert.True(Game.Sees("Notice/NoticeText: You gave up the stage."));
-        Player.Tap("NoticeOk", "OnClick");
+        Player.Tap("NoticeOk");
         Player.Wait(1);
         Assert.NotNull(Host.Find("Lobby"));
     }

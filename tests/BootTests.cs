@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class BootTests
@@ -9,12 +10,16 @@ public class BootTests
         Game.NewData();
         Game.Load();
         Assert.True(Game.Sees("StartLoading/LoadingText: Log in with Facebook to start."));
+        Player.Tap("1");
+        Player.Tap("TouchStartButton");
+        Assert.Null(Host.Find("StagePop"));
+        Assert.NotNull(Host.Find("StartLoading"));
 
-        Player.Tap("FacebookMN", "FacebookLogin");
+        Player.Tap("FacebookLoginButton");
         Player.Wait(1);
         Assert.True(Game.Sees("StartLoading/LoadingText: Touch to start"));
 
-        Player.Tap("MnGame", "SetStartPlayLobby");
+        Player.Tap("TouchStartButton");
         Player.Wait(1);
         var look = Player.Look();
         Assert.DoesNotContain(look, l => l.StartsWith("StartLoading/"));

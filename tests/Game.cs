@@ -32,7 +32,7 @@ public static class Game
     {
         NewData();
         Load();
-        Player.Tap("FacebookMN", "FacebookLogin");
+        Player.Tap("FacebookLoginButton");
         Player.Wait(1);
     }
 
@@ -40,7 +40,7 @@ public static class Game
     public static void ToLobby()
     {
         Login();
-        Player.Tap("MnGame", "SetStartPlayLobby");
+        Player.Tap("TouchStartButton");
         Player.Wait(1);
     }
 
@@ -54,8 +54,8 @@ public static class Battle
     /// <summary>Opens the stage's popup from its map button and presses start.</summary>
     public static void Start(int stage)
     {
-        Player.Tap(stage.ToString(), "OpenStagePop");
-        Player.Tap("StageStart", "OnClick");
+        Player.Tap(stage.ToString());
+        Player.Tap("StageStart");
         Player.Wait(2);
     }
 
@@ -65,7 +65,7 @@ public static class Battle
         for (float t = 0; t < seconds; t += 0.5f)
         {
             if (GameData.Instance.UIMN._buttonList[2].functionName == "CloseTuto" && Host.Find("NoticeOk") != null)
-                Player.Tap("NoticeOk", "OnClick");
+                Player.Tap("NoticeOk");
             if (done()) return true;
             if (shoot && GameData.Instance.FireMN._fireReady && Time.timeScale > 0)
             {
@@ -84,9 +84,9 @@ public static class Battle
     public static void GiveUp(bool restart)
     {
         Player.Back();
-        Player.Tap("NoticeYes", "OnClick");
+        Player.Tap("NoticeYes");
         Player.Wait(0.5f);
-        Player.Tap(restart ? "NoticeYes" : "NoticeNo", "OnClick");
+        Player.Tap(restart ? "NoticeYes" : "NoticeNo");
     }
 
     public static void Fire(Vector3 at)

@@ -21,17 +21,15 @@ public class MissileTests
         return e;
     }
 
-    /// <summary>Finger down on the field, the missile button pressed, aim at the point, let go.</summary>
+    /// <summary>Finger down on the missile button, moved onto the field to aim at the point, let go.</summary>
     static void FireMissile(int index, Vector3 at)
     {
-        Player.Touch(at.x, at.y);
-        Player.Tap("PlayMissile" + index, "SetNowAmmo");
+        Player.Press("PlayMissile" + index);
         Assert.True(Time.timeScale < 0.2f);
         Assert.NotNull(Host.Find("SlowMotion"));
         Player.Touch(at.x, at.y);
         Player.Wait(0.5f);
         Player.Release();
-        Player.Tap("PlayMissile" + index, "SetNowAmmoRelease");
     }
 
     [Fact]
@@ -62,15 +60,15 @@ public class MissileTests
             GameData.Instance.StageMN.DeleteUnit(golem);
         }
 
-        Player.Touch(0, 0);
-        Player.Tap("PlayMissile2", "SetNowAmmo");
+        Player.Press("PlayMissile2");
         Assert.True(Game.Sees("Notice/NoticeText: Slow missile is out of stock. / Watch an ad to get 2?"));
-        Player.Tap("NoticeYes", "OnClick");
+        Player.Release();
+        Player.Tap("NoticeYes");
         Player.Wait(1);
         Assert.Equal(2, GameData.Instance._playerData._ammoData[2].amount);
         Assert.Equal(1, GameData.Instance.StageMN.adsMissile);
 
-        Player.Tap("PlayMissile0", "SetNowAmmo");
+        Player.Tap("PlayMissile0");
         Assert.Equal(MnAmmo.AmmoType.normal, GameData.Instance.AmmoMN._nowAmmoType);
     }
 
@@ -148,35 +146,36 @@ public class MissileTests
         GameData.Instance._playerData._nowStage = 9;
         GameData.Instance._playerData._specialProduct[0] = 1;
         GameData.Instance.StageMN.ResetStageBtnValue();
-        Player.Wait(1);
+        Player.Wait(1.5f);
+        Player.Tap("SupplyGet");
         Battle.Start(9);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Game.Sees("PlaySupplyPop/PlaySupplyText: Bonus missiles of your special packs are ready!"));
         Assert.True(Game.Sees("Play/BonusMissile: + 2"));
         Player.Wait(2.5f);
-        Player.Tap("MnReward", "PlaySupplyAds", "2");
+        Player.Tap("SupplyCastle");
         Player.Wait(1);
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(Host.Find("PlaySupplyPop"));
         Assert.Equal(20, GameData.Instance.StageMN._charHP);
 
         Battle.GiveUp(true);
-        Player.Wait(2);
-        Player.Tap("MnReward", "PlaySupplyAds", "1");
+        Player.Wait(3.5f);
+        Player.Tap("SupplyShells");
         Player.Wait(1);
         Assert.Equal(GameData.Instance._playerData._charAnLV + 4, GameData.Instance.AmmoMN._ammoNumSave);
 
-        GameData.Instance.StageMN.StageRestart();
-        Player.Wait(2);
+        Battle.GiveUp(true);
+        Player.Wait(3.5f);
         RewardBasedVideoAd.SkipNext = true;
-        Player.Tap("MnReward", "PlaySupplyAds", "0");
+        Player.Tap("SupplyAttack");
         Player.Wait(1);
         Assert.True(Game.Sees("Toast/ToastText: The ad is not ready yet."));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0, GameData.Instance.StageMN._playBonus0);
 
-        GameData.Instance.StageMN.StageRestart();
-        Player.Wait(2);
+        Battle.GiveUp(true);
+        Player.Wait(3.5f);
         Player.Back();
         Player.Wait(0.1f);
         Assert.Equal(1f, Time.timeScale);

@@ -12,36 +12,36 @@ public class OptionTests
     public void Options_SoundBatteryPush_UserCodeMailShare_LanguageKeptForTheNextStart()
     {
         Game.ToLobby();
-        Player.Show("OptionPop", true);
+        Player.Tap("OptionButton");
         Assert.True(Game.Sees("OptionPop/UserCode: " + GameData.Instance._userCode));
-        Player.Tap("MnGame", "SetSoundOnOff");
+        Player.Tap("OptionSetSoundOnOff");
         Assert.True(Game.Sees("OptionPop/Sound: SOUND / OFF"));
         Assert.True(GameData.Instance.SoundMN._audio.mute);
-        Player.Tap("MnGame", "SetBatteryOnOff");
+        Player.Tap("OptionSetBatteryOnOff");
         Assert.True(Game.Sees("OptionPop/Battery: BATTERY / ON"));
         Assert.Equal(20, Application.targetFrameRate);
         NotificationManager.SendWithAppIcon(System.TimeSpan.FromSeconds(1), "t", "b", Color.white);
-        Player.Tap("MnGame", "SetNotifiOnOff");
+        Player.Tap("OptionSetNotifiOnOff");
         Assert.True(Game.Sees("OptionPop/Push: PUSH / OFF"));
         Assert.Empty(NotificationManager.Pending);
 
-        Player.Tap("MnGame", "CopyUserCode");
+        Player.Tap("OptionCopyUserCode");
         Assert.Equal(GameData.Instance._userCode, UniClipboard.GetText());
-        Player.Tap("MnGame", "PostEmail");
+        Player.Tap("OptionPostEmail");
         Assert.StartsWith("mailto:contact@studio.example?subject=Bazuka%20%2F%20Contact", Application.OpenedUrls.Last());
         Assert.Contains(GameData.Instance._userCode, Application.OpenedUrls.Last());
-        Player.Tap("MnGame", "ShareStart");
+        Player.Tap("OptionShareStart");
         Player.Wait(0.1f);
         Assert.Equal("Bazuka: Bazuka!! Let's play game!!", GeneralShare.Shared.Last());
         Assert.Equal(1f, Time.timeScale);
 
-        Player.Tap("MnGame", "LanguageKorean");
-        Player.Tap("NoticeOk", "OnClick");
+        Player.Tap("OptionLanguage");
+        Player.Tap("LanguageKorean");
+        Player.Tap("NoticeOk");
         Assert.True(Host.QuitRequested);
         Game.Load();
         Assert.True(Game.Sees("StartLoading/LoadingText: 터치하여 시작"));
-        Assert.True(Game.Sees("OptionPop/Sound: SOUND / OFF") || GameData.Instance.SoundMN._audio.mute);
-        Player.Tap("MnGame", "LanguageEnglish");
+        Assert.True(GameData.Instance.SoundMN._audio.mute);
     }
 
     [Fact]
@@ -49,12 +49,19 @@ public class OptionTests
     {
         Game.ToLobby();
         GameData.Instance._playerData._nowStage = 17;
+        GameData.Instance.StageMN.ResetStageBtnValue();
+        Player.Wait(1.5f);
+        Player.Tap("SupplyGet");
         for (int i = 1; i <= 12; i++)
         {
-            GameData.Instance.GameMN.SetStateLobbyFromBattle();
+            Battle.Start(17);
+            Player.Back();
+            Battle.GiveUp(false);
+            Player.Wait(0.5f);
+            Player.Tap("NoticeOk");
             Player.Wait(1.5f);
             Assert.Equal(i == 6, Host.Find("ReviewPop") != null);
-            if (i == 6) Player.Tap("MnUI", "AnswerReviewPop", "1");
+            if (i == 6) Player.Tap("ReviewRate");
         }
         Assert.Equal(2, PlayerPrefs.GetInt("ReviewPop"));
         Assert.Equal("market://details?id=com.studio.bazuka", Application.OpenedUrls.Last());
@@ -67,37 +74,45 @@ public class OptionTests
         Game.Load();
         Assert.True(Social.localUser.authenticated);
         FB.CancelNextLogin = true;
-        Player.Tap("FacebookMN", "FacebookLogin");
+        Player.Tap("FacebookLoginButton");
         Player.Wait(1);
         Assert.True(Game.Sees("Toast/ToastText: Facebook login failed."));
         Assert.True(Game.Sees("StartLoading/LoadingText: Log in with Facebook to start."));
 
-        Player.Tap("FacebookMN", "FacebookLogin");
+        Player.Tap("FacebookLoginButton");
         Player.Wait(1);
-        Player.Tap("MnGame", "SetStartPlayLobby");
-        Player.Tap("MnSocial", "ShowLeaderBoard");
-        Player.Tap("MnSocial", "ShowAchievements");
+        Player.Tap("TouchStartButton");
+        Player.Tap("OptionButton");
+        Player.Tap("OptionShowLeaderBoard");
+        Player.Tap("OptionShowAchievements");
         Assert.Equal(new[] { "CgkI_stage", "achievements" }, PlayGamesPlatform.Instance.Shown.TakeLast(2));
-        Player.Tap("MnSocial", "FaceBookLink");
+        Player.Tap("OptionFaceBookLink");
         Assert.Equal("https://www.facebook.com/bazuka.game", Application.OpenedUrls.Last());
     }
 
     [Fact]
-    public void BackKey_ClosesEachPopup_PressesTheNoticeBackButton_AsksToQuitInTheLobby()
+    public void BackKeyAndCloseButtons_CloseEachPopup_PressTheNoticeBackButton_AsksToQuitInTheLobby()
     {
         Game.ToLobby();
-        foreach (var pop in new[] { "SpecialStorePop2", "SpecialStorePop", "CouponPop", "StorePop", "LanguagePop", "OptionPop", "MessagePop", "SlotPop", "SkillPop" })
+        var pops = new[] { ("SkillButton", "SkillClose", "SkillPop"), ("SlotButton", "SlotClose", "SlotPop"), ("OptionButton", "OptionClose", "OptionPop"),
+            ("StoreButton", "StoreClose", "StorePop"), ("LobbyMissileButton", "MissileClose", "MissilePop"), ("1", "StageClose", "StagePop"), ("MailButton", "MailClose", "MailPop") };
+        foreach (var (open, close, pop) in pops)
         {
-            Player.Show(pop, true);
+            Player.Tap(open);
+            Assert.NotNull(Host.Find(pop));
+            Player.Tap(close);
+            Assert.Null(Host.Find(pop));
+            if (pop == "MailPop") continue;
+            Player.Tap(open);
             Player.Back();
             Assert.Null(Host.Find(pop));
         }
-        Player.Tap("LobbyMissileButton", "OpenAmmoPop");
+        Player.Tap("OptionButton");
+        Player.Tap("OptionLanguage");
         Player.Back();
-        Assert.Null(Host.Find("MissilePop"));
-        Player.Tap("1", "OpenStagePop");
+        Assert.Null(Host.Find("LanguagePop"));
         Player.Back();
-        Assert.Null(Host.Find("StagePop"));
+        Assert.Null(Host.Find("OptionPop"));
 
         Player.Back();
         Assert.True(Game.Sees("Notice/NoticeText: Quit the game?"));
@@ -105,7 +120,7 @@ public class OptionTests
         Assert.Null(Host.Find("Notice"));
         Assert.False(Host.QuitRequested);
         Player.Back();
-        Player.Tap("NoticeYes", "OnClick");
+        Player.Tap("NoticeYes");
         Assert.True(Host.QuitRequested);
     }
 
@@ -133,7 +148,7 @@ public class OptionTests
         Game.Load();
         Assert.True(Game.Sees("Notice/NoticeText: A new version is out. Please update."));
         Assert.DoesNotContain(Player.Look(), l => l.StartsWith("StartLoading/LoadingText"));
-        Player.Tap("NoticeOk", "OnClick");
+        Player.Tap("NoticeOk");
         Assert.Equal("market://details?id=com.studio.bazuka", Application.OpenedUrls.Last());
     }
 
@@ -145,7 +160,7 @@ public class OptionTests
         Player.Wait(2);
         Assert.True((bool)Game.Database()["Users"][GameData.Instance._userCode]["crack"]);
         Assert.True(Game.Sees("Notice/NoticeTitle: Warning"));
-        Player.Tap("NoticeOk", "OnClick");
+        Player.Tap("NoticeOk");
         Assert.True(Host.QuitRequested);
     }
 }

@@ -8,16 +8,20 @@ using Xunit;
 public class StoreTests
 {
     [Fact]
-    public void Store_TheStoreAnswersUnpaid_APaidReceiptIsRefusedLoggedAndReported_RestoreUnsupported()
+    public void Store_TheStoreAnswersUnpaid_APaidReceiptIsRefusedLoggedAndReported_RestoreUnsupported_NoMethodFromTheInput()
     {
         Game.ToLobby();
-        Player.Show("StorePop", true);
-        Player.Tap("MnReward", "BuyProduct", "3");
+        Player.Run("tap MnReward PurchaseCallBack");
+        Player.Tap("MnReward");
+        Player.Tap("StoreDiamond3");
+        Assert.Equal(0, GameData.Instance._playerData._totDia);
+        Player.Tap("StoreButton");
+        Player.Tap("StoreDiamond3");
         Assert.Null(Host.Find("Loading"));
         Assert.Equal(0, GameData.Instance._playerData._totDia);
 
         StandInStore.MarkPaid("dia4");
-        Player.Tap("MnReward", "BuyProduct", "3");
+        Player.Tap("StoreDiamond3");
         Assert.Equal(0, GameData.Instance._playerData._totDia);
         var db = Game.Database();
         var log = db["Purchase"][GameData.Instance._userCode].First.First;
@@ -25,32 +29,47 @@ public class StoreTests
         Assert.Equal("dia4", (string)log["product"]);
         Assert.True((bool)db["Users"][GameData.Instance._userCode]["crack"]);
         Assert.True(Game.Sees("Notice/NoticeTitle: Warning"));
-        Player.Tap("NoticeOk", "OnClick");
+        Player.Tap("NoticeOk");
         Assert.True(Host.QuitRequested);
 
         Game.Load();
-        Player.Tap("InAppPurchase", "RestorePurchase");
+        Player.Tap("TouchStartButton");
+        Player.Tap("StoreButton");
+        Player.Tap("StoreRestore");
         Assert.Null(Host.Find("Loading"));
         Assert.False(GameData.Instance._playerData.removeAds);
     }
 
     [Fact]
-    public void SpecialPacks_GiftIconFromStageTwelve_BoughtPackGivesBonusMissilesInBattle()
+    public void SpecialPacks_GiftIconFromStageTwelveOpensTheSpecialStores_APackFromTheMailGivesBonusMissilesInBattle()
     {
         Game.ToLobby();
         Assert.Null(Host.Find("SpecialGift"));
         GameData.Instance._playerData._nowStage = 12;
         GameData.Instance.SaveData();
+        FirebaseDatabase.DefaultInstance.RootReference.Child("Notice").Child(GameData.Instance._userCode).Child("1")
+            .SetValueAsync(new Dictionary<string, object> { { "type", 3 }, { "value", "5" }, { "msg", "" } });
         Game.Load();
-        Player.Tap("MnGame", "SetStartPlayLobby");
-        Player.Wait(1);
+        Player.Tap("TouchStartButton");
+        Player.Wait(1.5f);
+        Player.Tap("SupplyGet");
         Assert.True(Game.Sees("SpecialGift/SpecialGiftIcon: GIFT"));
+        Player.Tap("SpecialGift");
+        Player.Tap("SpecialPackNext");
+        Assert.NotNull(Host.Find("SpecialStorePop2"));
+        Player.Back();
+        Assert.Null(Host.Find("SpecialStorePop"));
+        Assert.Null(Host.Find("SpecialStorePop2"));
 
-        GameData.Instance.ReardMN.RewardProcess(3, 5);
+        Player.Tap("MailButton");
+        Player.Tap("Mail_1");
+        Player.Wait(1);
         Assert.Equal(1, GameData.Instance._playerData._specialProduct[1]);
+        Player.Tap("MailClose");
         Battle.Start(12);
         Assert.True(Game.Sees("Play/BonusMissile: + 5"));
-        Player.Tap("MnReward", "PlaySupplyCancle");
+        Player.Wait(2);
+        Player.Tap("SupplyGoOn");
         Assert.True(Game.Sees("PlayMissile1/PlayMissileNum1: [FF36BBFF]x 5[-]"));
     }
 
@@ -63,9 +82,9 @@ public class StoreTests
         notice.Child("2").SetValueAsync(new Dictionary<string, object> { { "type", 1 }, { "value", "30" }, { "msg", "" } });
         notice.Child("3").SetValueAsync(new Dictionary<string, object> { { "type", 3 }, { "value", "0" }, { "msg", "" } });
         notice.Child("4").SetValueAsync(new Dictionary<string, object> { { "type", 4 }, { "value", "Users/" + GameData.Instance._userCode }, { "msg", "" } });
-        Player.Tap("MnGame", "SetStartPlayLobby");
+        Player.Tap("TouchStartButton");
         Player.Wait(1);
-        Player.Show("MailPop", true);
+        Player.Tap("MailButton");
         var look = Player.Look();
         Assert.Contains("Mail_1/MailTitle: Welcome gift", look);
         Assert.Contains("Mail_1/MailText: 500 coins", look);
@@ -74,9 +93,9 @@ public class StoreTests
         Assert.Contains("Mail_3/MailTitle: Remove ads", look);
         Assert.Contains("Mail_4/MailTitle: Saved game", look);
 
-        Player.Tap("Mail_1", "GetData");
-        Player.Tap("Mail_2", "GetData");
-        Player.Tap("Mail_3", "GetData");
+        Player.Tap("Mail_1");
+        Player.Tap("Mail_2");
+        Player.Tap("Mail_3");
         Player.Wait(1);
         look = Player.Look();
         Assert.Contains("Lobby/Coin: 500", look);
@@ -85,7 +104,7 @@ public class StoreTests
         Assert.DoesNotContain(look, l => l.StartsWith("Mail_1/"));
         Assert.Equal(new[] { "4" }, ((Newtonsoft.Json.Linq.JObject)Game.Database()["Notice"][GameData.Instance._userCode]).Properties().Select(p => p.Name));
 
-        Player.Tap("Mail_4", "GetData");
+        Player.Tap("Mail_4");
         Player.Wait(5);
         Assert.Equal(0, GameData.Instance._playerData._totCoin);
         Assert.False(GameData.Instance._playerData.removeAds);
@@ -95,7 +114,7 @@ public class StoreTests
     public void FirebaseTest_SetDataWritesNotice2()
     {
         Game.ToLobby();
-        Player.Tap("FirebaseTest", "SetData");
+        Player.Tap("FirebaseTestButton");
         Assert.Equal("kkk222", (string)Game.Database()["Notice2"]["1"]);
     }
 }

@@ -93,18 +93,79 @@ public class UIScrollView : MonoBehaviour
     public void ResetPosition() { }
 }
 
-/// <summary>What the last touch hit and where, as the host reports it.</summary>
+/// <summary>What the last touch hit and where, as the host reports it; Notify sends a touch event to what it hit.</summary>
 public class UICamera : MonoBehaviour
 {
     public static RaycastHit lastHit;
     public static Vector3 lastWorldPosition;
+    public static void Notify(GameObject go, string funcName, object obj) => go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 }
 
+/// <summary>Sends functionName to target (or its own GameObject) on the touch event that trigger names.</summary>
 public class UIButtonMessage : MonoBehaviour
 {
+    public enum Trigger { OnClick, OnPress, OnRelease }
     public GameObject target;
     public string functionName;
-    public void OnClick() => (target ?? gameObject).SendMessage(functionName, gameObject);
+    public Trigger trigger = Trigger.OnClick;
+    void OnClick() { if (trigger == Trigger.OnClick) Send(); }
+    void OnPress(bool isPressed) { if (trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send(); }
+    void Send() { if (enabled) (target ?? gameObject).SendMessage(functionName, gameObject); }
+}
+
+/// <summary>A method of a behaviour with its parameters, as the inspector sets them.</summary>
+public class EventDelegate
+{
+    public class Parameter { public object value; }
+    readonly MonoBehaviour _target;
+    readonly string _methodName;
+    public readonly Parameter[] parameters;
+
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        _target = target;
+        _methodName = methodName;
+        parameters = Array.ConvertAll(Host.Method(target.GetType(), methodName).GetParameters(), p => new Parameter());
+    }
+
+    public static void Execute(List<EventDelegate> list)
+    {
+        foreach (var d in list.ToArray()) Host.Message(d._target, d._methodName, d.parameters.Length > 0 ? d.parameters[0].value : null);
+    }
+}
+
+/// <summary>Runs its onClick delegates on a click.</summary>
+public class UIButton : MonoBehaviour
+{
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+    void OnClick() { if (enabled) EventDelegate.Execute(onClick); }
+}
+
+/// <summary>On a click, enables tweenTarget when asked and plays its tween forward from the start.</summary>
+public class UIPlayTween : MonoBehaviour
+{
+    public enum EnableCondition { DoNothing, EnableThenPlay }
+    public GameObject tweenTarget;
+    public EnableCondition ifDisabledOnPlay = EnableCondition.DoNothing;
+    public bool resetOnPlay;
+
+    void OnClick()
+    {
+        if (!enabled) return;
+        if (!tweenTarget.activeInHierarchy && ifDisabledOnPlay == EnableCondition.EnableThenPlay) tweenTarget.SetActive(true);
+        var tween = tweenTarget.GetComponent<UITweener>();
+        if (tween == null || !tweenTarget.activeInHierarchy) return;
+        tween.Play(true);
+        if (resetOnPlay) tween.ResetToBeginning();
+    }
+}
+
+/// <summary>On a click, sets target active or inactive.</summary>
+public class UIButtonActivate : MonoBehaviour
+{
+    public GameObject target;
+    public bool state = true;
+    void OnClick() { if (target != null) target.SetActive(state); }
 }
 
 /// <summary>Reads Localization.csv from Resources: KEY,English,Korean...; language picks the column.</summary>

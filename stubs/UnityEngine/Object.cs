@@ -83,7 +83,7 @@ namespace UnityEngine
         public bool CompareTag(string t) => tag == t;
 
         public void SendMessage(string methodName) => SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value)
+        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool found = false;
             foreach (var c in comps.ToArray())
@@ -106,7 +106,7 @@ namespace UnityEngine
                     break;
                 }
             }
-            if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
+            if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
         }
     }
 
