@@ -99,13 +99,19 @@ public class BattleTests
     }
 
     [Fact]
-    public void Pause_BackKeyPausesAndResumes_GiveUpBeforeTheTutorialEndsIsAWin_AfterItADraw()
+    public void Pause_StopsTheShotsInTheAir_BackKeyResumes_GiveUpBeforeTheTutorialEndsIsAWin_AfterItADrawOfTheStagePlayed()
     {
         Game.ToLobby();
         Battle.Start(1);
+        GameData.Instance.StageMN._use = false;
+        GameData.Instance.StageMN.MakeUnit(3, GameData.Instance.StageMN._enemyPosList[0].position);
+        Assert.True(Battle.RunUntil(() => GameData.Instance.AmmoMN._nowEnemyAmmoList1.Any(m => m.transform.position.y < 0), 10, false));
+        int hp = GameData.Instance.StageMN._charHP;
         Player.Tap("Pause");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Game.Sees("Notice/NoticeTitle: Pause"));
+        Player.Wait(10);
+        Assert.Equal(hp, GameData.Instance.StageMN._charHP);
         Player.Back();
         Assert.Equal(1f, Time.timeScale);
 
@@ -115,9 +121,10 @@ public class BattleTests
 
         Player.Tap("ResultOk");
         Player.Wait(1);
-        Battle.Start(2);
+        Battle.Start(1);
         Battle.GiveUp(false);
         Player.Wait(1);
+        Assert.True(Game.Sees("Notice/NoticeTitle: Stage 1"));
         Assert.True(Game.Sees("Notice/NoticeText: You gave up the stage."));
         Player.Tap("NoticeOk");
         Player.Wait(1);

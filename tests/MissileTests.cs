@@ -84,10 +84,12 @@ public class MissileTests
         Assert.Empty(GameData.Instance.AmmoMN._nowEnemyAmmoList1);
 
         var slime = Spawn(0, 0.3f);
-        Spawn(4, 0.3f);
+        var healer = Spawn(4, 0.3f);
         slime.SetDamage(1, slime.transform.position);
+        healer.SetDamage(1, healer.transform.position);
         Assert.Equal(1, slime._charHP);
         Assert.True(Battle.RunUntil(() => slime._charHP == 2, 6, false));
+        Assert.Equal(healer._charHpSave - 1, healer._charHP);
 
         var runner = Spawn(9, -0.2f);
         Assert.True(Battle.RunUntil(() => runner._charMVSave == 60, 4, false));

@@ -36,11 +36,11 @@ public class OptionTests
         Assert.Equal(1f, Time.timeScale);
 
         Player.Tap("OptionLanguage");
-        Player.Tap("LanguageKorean");
+        Player.Tap("LanguageJapanese");
         Player.Tap("NoticeOk");
         Assert.True(Host.QuitRequested);
         Game.Load();
-        Assert.True(Game.Sees("StartLoading/LoadingText: 터치하여 시작"));
+        Assert.True(Game.Sees("StartLoading/LoadingText: タッチしてスタート"));
         Assert.True(GameData.Instance.SoundMN._audio.mute);
     }
 

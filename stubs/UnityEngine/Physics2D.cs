@@ -105,7 +105,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider2D a = live[i], b = live[j];
-                    if (a.go == (object)b.go || !Overlap(a, b, out var p, out var n)) continue;
+                    if (a.go == (object)b.go || Ancestor(a.transform, b.transform) || Ancestor(b.transform, a.transform) || !Overlap(a, b, out var p, out var n)) continue;
                     now.Add((a, b));
                     if (Touching.Contains((a, b))) continue;
                     if (a.isTrigger || b.isTrigger)
@@ -124,6 +124,13 @@ namespace UnityEngine
             Touching.Clear();
             Touching.UnionWith(now);
             foreach (var e in events) e();
+        }
+
+        /// <summary>Whether t is an ancestor of of: the colliders of one body never touch each other.</summary>
+        static bool Ancestor(Transform t, Transform of)
+        {
+            for (var p = of.parent; p != null; p = p.parent) if (p == (object)t) return true;
+            return false;
         }
 
         static void Send(GameObject go, string message, object arg)

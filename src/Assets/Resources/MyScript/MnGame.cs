@@ -1365,7 +1365,7 @@ public class MnGame : MonoBehaviour
 
         yield return new WaitForSecondsRealtime(0.1f);
 
-        string _tit = string.Format(Localization.Get("UI53", true), GameData.Instance._playerData._nowStage);
+        string _tit = string.Format(Localization.Get("UI53", true), GameData.Instance._nowStage);
         string _msg = Localization.Get("UI54", true);
 
         GameData.Instance.StageMN._stageEnemyScore = 0;
@@ -1386,7 +1386,7 @@ public class MnGame : MonoBehaviour
 
         yield return new WaitForSecondsRealtime(0.1f);
 
-        string _tit = string.Format(Localization.Get("UI55", true), GameData.Instance._playerData._nowStage);
+        string _tit = string.Format(Localization.Get("UI55", true), GameData.Instance._nowStage);
 
         GameData.Instance.UIMN.DrawUserInfo();
         string _msg = Localization.Get("UI56", true);
