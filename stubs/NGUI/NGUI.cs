@@ -1,5 +1,6 @@
 // Stand-in for NGUI (widgets, labels, sprites, tweens, grid, scroll view, panel, UICamera,
-// UIButtonMessage, Localization): the members the game calls, written here.
+// UIButtonMessage, UIButton and EventDelegate, UIPlayTween, UIButtonActivate, Localization): the
+// members the game and the scene's buttons use, written here.
 using System;
 using System.Collections.Generic;
 using System.IO;
