@@ -17,8 +17,15 @@ public static class Player
     /// <summary>The depth of the panel that draws a GameObject (0: the screens under every popup).</summary>
     static int Depth(Transform t)
     {
-        for (; t != null; t = t.parent) if (t.GetComponent<UIPanel>() != null) return t.GetComponent<UIPanel>().depth;
+        for (; t != null; t = t.parent) { var panel = t.GetComponent<UIPanel>(); if (panel != null) return panel.depth; }
         return 0;
+    }
+
+    /// <summary>Whether an open modal popup (a panel with a full-screen collider) is drawn over g.</summary>
+    static bool Covered(GameObject g)
+    {
+        int depth = Depth(g.transform);
+        return Host.Objects.Any(p => p.activeInHierarchy && p.GetComponent<Collider>() != null && p.GetComponent<UIPanel>()?.depth > depth);
     }
 
     /// <summary>The visible button NAME, as NGUI's touch finds it: active, of non-zero scale, with a collider tagged Button,
@@ -26,8 +33,7 @@ public static class Player
     static GameObject Button(string name)
     {
         var go = Host.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.CompareTag("Button") && g.GetComponent<Collider>() != null
-            && g.transform.lossyScale.x != 0 && g.transform.lossyScale.y != 0
-            && !Host.Objects.Any(p => p.activeInHierarchy && p.GetComponent<UIPanel>() != null && p.GetComponent<Collider>() != null && p.GetComponent<UIPanel>().depth > Depth(g.transform)));
+            && g.transform.lossyScale.x != 0 && g.transform.lossyScale.y != 0 && !Covered(g));
         if (go == null) Console.WriteLine("(no button " + name + ")");
         return go;
     }
