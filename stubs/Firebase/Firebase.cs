@@ -59,7 +59,6 @@ namespace Firebase.Database
         }
 
         public Task SetValueAsync(object value) => Put(value == null ? null : JToken.FromObject(value));
-        public Task SetRawJsonValueAsync(string json) => Put(JToken.Parse(json));
         public Task RemoveValueAsync() => Put(null);
 
         Task Put(JToken value)

@@ -3,7 +3,6 @@
 // members the game and the scene's buttons use, written here.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour

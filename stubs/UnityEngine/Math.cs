@@ -77,8 +77,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random _rng = new System.Random();
-        /// <summary>Seeds the generator (for repeatable runs).</summary>
-        public static void InitState(int seed) => _rng = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
     }
