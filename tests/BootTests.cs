@@ -5,7 +5,7 @@ using Xunit;
 public class BootTests
 {
     [Fact]
-    public void FirstStartLogsInToTheLobbyAndUploadsTheSave_SecondStartSkipsTheLogin()
+    public void FirstStartLogsInToTheLobbyWithTheTutorialHandAndUploadsTheSave_SecondStartSkipsTheLoginAndTheTutorialHand()
     {
         Game.NewData();
         Game.Load();
@@ -23,6 +23,7 @@ public class BootTests
         Player.Wait(1);
         var look = Player.Look();
         Assert.DoesNotContain(look, l => l.StartsWith("StartLoading/"));
+        Assert.Contains("TutorialHand/TutorialText: -> 1", look);
         Assert.Contains("Lobby/Coin: 0", look);
         Assert.Contains("Lobby/Diamond: 0", look);
         Assert.Contains("Lobby/Soul: 0", look);
@@ -34,5 +35,6 @@ public class BootTests
 
         Game.Load();
         Assert.True(Game.Sees("StartLoading/LoadingText: Touch to start"));
+        Assert.False(Game.Sees("TutorialHand/TutorialText: -> 1"));
     }
 }

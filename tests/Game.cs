@@ -20,9 +20,10 @@ public static class Game
         return dir;
     }
 
-    /// <summary>Builds and loads the scene, as a start of the example does.</summary>
+    /// <summary>Builds and loads the scene, as a start of the example (a new process, so a new GameData) does.</summary>
     public static void Load()
     {
+        typeof(GameData).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Host.Load(Scene.Build);
         Player.Wait(4);
     }

@@ -42,7 +42,7 @@ public class GameData
     public Dictionary<int, WeaponList> _weaponList = new Dictionary<int, WeaponList>();
 
     public DateTime _serverTime;
-    public bool _firstUser;
+    public bool _firstUser = !File.Exists(SavePath);
     public int _nowStage;
     public int _nowCombo;
     public int _nowReelAds;

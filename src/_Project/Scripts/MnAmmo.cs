@@ -505,7 +505,7 @@ public class MnAmmo : MonoBehaviour {
 
 			case 4:
 				GoldNum = 200;
-				GameData.Instance._firebaseMN.PlayLogEvent("MissileGet3");
+				GameData.Instance._firebaseMN.PlayLogEvent("MissileGet4");
 				break;
 		}
 
