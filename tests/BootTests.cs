@@ -37,4 +37,19 @@ public class BootTests
         Assert.True(Game.Sees("StartLoading/LoadingText: Touch to start"));
         Assert.False(Game.Sees("TutorialHand/TutorialText: -> 1"));
     }
+
+    [Fact]
+    public void ADatabaseThatCanNotBeReadStillBootsToTheLobby_WithTheCloudSaveOff()
+    {
+        Game.NewData();
+        File.WriteAllText(Firebase.Database.FirebaseDatabase.FilePath, "offline");
+        Game.Load();
+        Assert.True(Game.Sees("StartLoading/LoadingText: Log in with Facebook to start."));
+        Player.Tap("FacebookLoginButton");
+        Player.Wait(1);
+        Assert.True(Game.Sees("StartLoading/LoadingText: Touch to start"));
+        Player.Tap("TouchStartButton");
+        Player.Wait(1);
+        Assert.True(Game.Sees("Lobby/CloudSaveTime: Cloud save is off."));
+    }
 }

@@ -161,11 +161,14 @@ public class LobbyTests
         Assert.Null(Host.Find("SupplyBoxPop"));
         Assert.Contains("SupplyIcon/SupplyTime: Supply box in 00 : 09 : 5", string.Join("\n", Player.Look()));
 
+        double claimed = GameData.Instance._playerData._totalDailyTime;
+        System.Threading.Thread.Sleep(1100);
         Player.Wait(650);
         Assert.NotNull(Host.Find("SupplyBoxPop"));
         Player.Tap("SupplyAds");
         Player.Wait(1);
         Assert.Equal(1800, GameData.Instance._playerData._totCoin);
+        Assert.True(GameData.Instance._playerData._totalDailyTime > claimed);
 
         Player.Wait(650);
         RewardBasedVideoAd.SkipNext = true;

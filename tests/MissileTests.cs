@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -83,6 +84,12 @@ public class MissileTests
         Assert.True(Battle.RunUntil(() => GameData.Instance.StageMN._charHP < hp, 10, false));
         Assert.Empty(GameData.Instance.AmmoMN._nowEnemyAmmoList1);
 
+        GameData.Instance._playerData._charDlLV = 2;
+        GameData.Instance.StageMN._charHP = 100;
+        Assert.True(Battle.RunUntil(() => GameData.Instance.AmmoMN._nowEnemyAmmoList1.Any(), 6, false));
+        Assert.True(Battle.RunUntil(() => !GameData.Instance.AmmoMN._nowEnemyAmmoList1.Any(), 10, false));
+        Assert.Equal(100, GameData.Instance.StageMN._charHP);
+
         var slime = Spawn(0, 0.3f);
         var healer = Spawn(4, 0.3f);
         slime.SetDamage(1, slime.transform.position);
@@ -109,6 +116,32 @@ public class MissileTests
         hp = GameData.Instance.StageMN._charHP;
         GameData.Instance.StageMN.MakeBossUnit(3);
         Assert.True(Battle.RunUntil(() => GameData.Instance.StageMN._charHP < hp, 10, false));
+    }
+
+    [Fact]
+    public void MonsterMissiles_FlyAsFastAtTheBatterySaversTwentyFramesASecond()
+    {
+        Game.ToLobby();
+        Battle.Start(1);
+        GameData.Instance.StageMN._use = false;
+        var flight = new List<float>();
+        try
+        {
+            foreach (var step in new[] { 0.03f, 0.05f })
+            {
+                Host.Step = step;
+                var archer = Spawn(3, -0.4f);
+                Assert.True(Battle.StepUntil(() => GameData.Instance.AmmoMN._nowEnemyAmmoList1.Any(), 6));
+                var missile = GameData.Instance.AmmoMN._nowEnemyAmmoList1[0].transform;
+                float launch = missile.position.y, start = Time.time;
+                Assert.True(Battle.StepUntil(() => missile.position.y < launch - 0.5f, 10));
+                flight.Add(Time.time - start);
+                GameData.Instance.StageMN.DeleteUnit(archer);
+                Battle.StepUntil(() => !GameData.Instance.AmmoMN._nowEnemyAmmoList1.Any(), 10);
+            }
+        }
+        finally { Host.Step = 0.03f; }
+        Assert.InRange(flight[1] - flight[0], -0.1f, 0.1f);
     }
 
     [Fact]

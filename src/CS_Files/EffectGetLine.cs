@@ -55,6 +55,7 @@ public class EffectGetLine : MonoBehaviour
         _targetPos = tP;
         use = true;
         _addSpeed = 0f;
+        _timer = 0f;
     }
     /**
      * <summary>

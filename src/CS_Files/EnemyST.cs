@@ -392,6 +392,10 @@ public class EnemyST : MonoBehaviour
      */
     public void SetDamage(int dmg, Vector3 pos)
     {
+        if (_charHP <= 0)
+        {
+            return;
+        }
         GameData.Instance.SoundMN.PlayEffectSound(5);
 
         if(_bossChk && _bossWeakChk)

@@ -48,14 +48,15 @@ public class AdsManager : MonoBehaviour
 
 	public void ProcessRewardAds()
 	{
-		Time.timeScale = 0;
 		if (_admobMN.ChkRewardAds())
         {
+			Time.timeScale = 0;
 			_admobMN.CallRewardAds();
 		}
 		else
         {
           	string tT = Localization.Get("ADS_END");
+			GameData.Instance.UIMN.OpenToast(tT);
 		}
 	}
 

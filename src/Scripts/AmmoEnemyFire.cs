@@ -31,7 +31,7 @@ public class AmmoEnemyFire : MonoBehaviour
                 _nowSpeed = _speed;
             }
 
-            transform.position += new Vector3(0, -1, 0) * _nowSpeed * Time.timeScale;
+            transform.position += new Vector3(0, -1, 0) * _nowSpeed * Time.deltaTime * 30f;
         }
     }
 

@@ -334,7 +334,7 @@ public class MnSkill : MonoBehaviour
             case (int)CHARSKILL.RS:
                 if (GameData.Instance._playerData._charRsLV < 100)
                 {
-                    title = Localization.Get("UI249");
+                    title = Localization.Get("UI100");
                     message = string.Format(Localization.Get("UI101"), GameData.Instance.GameMN.nowRSCoin(), GameData.Instance._playerData._charRsLV, (GameData.Instance._playerData._charRsLV + 1));
                     GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA3, title, message, GameData.Instance.GameMN.gameObject, "LvUpRS", null);
                 }

@@ -73,7 +73,7 @@ public class CharDefence : MonoBehaviour
             _charHP--;
             _charHPBar.transform.localScale = new Vector3(100, 100 * _charHPRate * _charHP, 0);
 
-            if(_charHP < 0)
+            if(_charHP <= 0)
             {
                 DestroyThis();
             }

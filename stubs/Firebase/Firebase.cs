@@ -1,6 +1,7 @@
 // Stand-in for the Firebase Unity SDK (App, Realtime Database, Auth, Analytics, Messaging,
 // Unity.Editor): the database is a JSON tree kept in a file (FIREBASE_DATABASE, else
-// firebase-database.json under persistentDataPath); every task is done at once.
+// firebase-database.json under persistentDataPath); every task is done at once, and faulted
+// when the file can't be read (as the SDK's are when the network is down).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +54,8 @@ namespace Firebase.Database
 
         public Task<DataSnapshot> GetValueAsync()
         {
-            JToken t = FirebaseDatabase.Read();
+            JToken t;
+            try { t = FirebaseDatabase.Read(); } catch (Exception e) { return Task.FromException<DataSnapshot>(e); }
             foreach (var p in _path) t = t is JObject o ? o[p] : null;
             return Task.FromResult(new DataSnapshot(Key, t));
         }
@@ -63,7 +65,8 @@ namespace Firebase.Database
 
         Task Put(JToken value)
         {
-            var root = FirebaseDatabase.Read();
+            JObject root;
+            try { root = FirebaseDatabase.Read(); } catch (Exception e) { return Task.FromException(e); }
             JObject node = root;
             for (int i = 0; i < _path.Length - 1; i++)
             {

@@ -237,7 +237,7 @@ namespace UnityEngine.Analytics
 namespace UnityEngine.Networking
 {
     /// <summary>No network here: answers as a local web server would, with this machine's clock.</summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public string url;
         readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
@@ -248,5 +248,6 @@ namespace UnityEngine.Networking
             return new AsyncOperation();
         }
         public string GetResponseHeader(string name) => _headers.TryGetValue(name, out var v) ? v : null;
+        public void Dispose() { }
     }
 }

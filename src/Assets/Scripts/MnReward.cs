@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Firebase.Database;
@@ -179,7 +181,7 @@ public class MnReward : MonoBehaviour
         var task = FirebaseDatabase.DefaultInstance.RootReference.Child(_dataPath).Child("data").GetValueAsync();
         yield return new WaitUntil(() => task.IsCompleted);
 
-        if (!task.Result.Exists)
+        if (task.IsFaulted || !task.Result.Exists)
         {
             GameData.Instance.UIMN.OpenToast(Localization.Get("UI69"));
             yield break;
@@ -187,7 +189,7 @@ public class MnReward : MonoBehaviour
 
         using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(task.Result.Value.ToString())))
         {
-            GameData.Instance._playerData = (GameData.PlayerData)new BinaryFormatter().Deserialize(ms);
+            GameData.Instance._playerData = (GameData.PlayerData)new BinaryFormatter { Binder = new SaveBinder() }.Deserialize(ms);
         }
         GameData.Instance.SaveData();
         GameData.Instance.GameMN.Restart();
@@ -196,5 +198,26 @@ public class MnReward : MonoBehaviour
     public void GetDataDone(GameObject row)
     {
         Destroy(row);
+    }
+
+    // 서버의 세이브는 플레이어 데이터의 타입만 읽습니다.
+    class SaveBinder : SerializationBinder
+    {
+        static readonly Type[] _types =
+        {
+            typeof(GameData.PlayerData), typeof(GameData.AmmoType), typeof(GameData.StageMyList), typeof(List<int>),
+            typeof(Dictionary<int, GameData.AmmoType>), typeof(KeyValuePair<int, GameData.AmmoType>),
+            typeof(Dictionary<int, GameData.StageMyList>), typeof(KeyValuePair<int, GameData.StageMyList>), EqualityComparer<int>.Default.GetType()
+        };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type t = Type.GetType(typeName + ", " + assemblyName);
+            if (Array.IndexOf(_types, t) < 0)
+            {
+                throw new SerializationException(typeName);
+            }
+            return t;
+        }
     }
 }

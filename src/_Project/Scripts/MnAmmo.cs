@@ -286,7 +286,7 @@ public class MnAmmo : MonoBehaviour {
 			ReturnEnemyAmmoObj(retAmmo[i]);
 		}
 
-		_nowAmmoList.Clear();
+		_nowEnemyAmmoList1.Clear();
 	}
 
 	public void SetAmmoType1()

@@ -161,9 +161,9 @@ public class MnGame : MonoBehaviour
     }
 
     //보급상자 체크
-    public void CheckSupplyBox()
+    public IEnumerator CheckSupplyBox()
     {
-        StartCoroutine(CheckConnect());
+        yield return StartCoroutine(CheckConnect());
 
         System.TimeSpan ts = new System.TimeSpan(GameData.Instance._serverTime.Ticks);
         double hours = ts.TotalSeconds;
@@ -276,6 +276,7 @@ public class MnGame : MonoBehaviour
 
 
         DateTime serverTime = Convert.ToDateTime(webRequest.GetResponseHeader("Date"));
+        webRequest.Dispose();
         Debug.Log("TIME:" + serverTime);
 
 
@@ -567,7 +568,7 @@ public class MnGame : MonoBehaviour
                     }
                     _realTimeSave = _temptime;
 
-                    _saveSupplyBoxTime -= ((int)_getTime);
+                    _saveSupplyBoxTime -= _getTime;
 
                     DrawSupplyTime();
                 }
@@ -576,7 +577,7 @@ public class MnGame : MonoBehaviour
                     if (chkSupplyStart)
                     {
                         if(!chkSupplyAuto)
-                        CheckSupplyBox();
+                        StartCoroutine(CheckSupplyBox());
                     }
                 }
             }
@@ -1589,6 +1590,7 @@ public class MnGame : MonoBehaviour
         Texture2D tex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, true);
         tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, true);
         tex.Apply();
+        if (_myScreenShot != null) Destroy(_myScreenShot);
         _myScreenShot = tex;
 
         yield return null;

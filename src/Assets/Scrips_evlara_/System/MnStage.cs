@@ -695,6 +695,7 @@ public class MnStage : MonoBehaviour
 		GameData.Instance.UIMN.OpenLoading(false);
 		Time.timeScale = 1;
 		_charHP += (int)(_charHpSave * 0.5f);
+		_hpRateForStage = _charHP * 1f * _charHpRate;
 
 		DrawCastleHP();
 
@@ -820,21 +821,21 @@ public class MnStage : MonoBehaviour
 			{
 				setS.Clear = 2;
 			}
-
-			if (setS.HpClear != 0)
-			{
-				_fireBaseData += 0.33f;
-			}
-			if (setS.ComboClear != 0)
-			{
-				_fireBaseData += 0.33f;
-			}
-			if (setS.ShotClear != 0)
-			{
-				_fireBaseData += 0.33f;
-			}
-			GameData.Instance._firebaseMN.StageLogEvent(GameData.Instance._nowStage.ToString(), _fireBaseData);
 		}
+
+		if (setS.HpClear != 0)
+		{
+			_fireBaseData += 0.33f;
+		}
+		if (setS.ComboClear != 0)
+		{
+			_fireBaseData += 0.33f;
+		}
+		if (setS.ShotClear != 0)
+		{
+			_fireBaseData += 0.33f;
+		}
+		GameData.Instance._firebaseMN.StageLogEvent(GameData.Instance._nowStage.ToString(), _fireBaseData);
 
 		GameData.Instance._playerData._stageMyList[setS.stage] = setS;
 		Debug.Log("스테이지 클리어 데이터 연동!! : " + setS.stage + " : " + setS.HpRate + " : " + setS.ComboNum + " : " + setS.ShotNum);
@@ -1025,7 +1026,7 @@ public class MnStage : MonoBehaviour
 
 			if(GameData.Instance._playerData._charDlLV > 1)
 			{
-				int d = (int)(_charHP * GameData.Instance.GameMN.skillNowValue(16));
+				int d = (int)(dmg * GameData.Instance.GameMN.skillNowValue(16));
 
 				if (d < 1)
 				{

@@ -32,8 +32,8 @@ public class MnFirebase : MonoBehaviour
 
     static string Value(DataSnapshot snap, string key, string def)
     {
-        DataSnapshot c = snap.Child(key);
-        return c.Exists ? c.Value.ToString() : def;
+        DataSnapshot c = snap?.Child(key);
+        return c != null && c.Exists ? c.Value.ToString() : def;
     }
 
     // 게임 버젼 체크
@@ -48,7 +48,7 @@ public class MnFirebase : MonoBehaviour
         yield return new WaitUntil(() => task.IsCompleted);
 
         string ver = GameData.Instance.GameMN._gameVersion;
-        DataSnapshot snap = task.Result;
+        DataSnapshot snap = task.IsFaulted ? null : task.Result;
         GameData.Instance.GameMN.GameVersionChk(Value(snap, "IosVersion", ver), Value(snap, "AndroidVersion", ver), Value(snap, "IosCheck", "0"));
     }
 
@@ -73,8 +73,8 @@ public class MnFirebase : MonoBehaviour
         yield return new WaitUntil(() => task.IsCompleted);
 
         GameData.Instance.cloudSave = !task.IsFaulted;
-        uploadDataChk = !task.Result.Exists;
-        if (!uploadDataChk)
+        uploadDataChk = GameData.Instance.cloudSave && !task.Result.Exists;
+        if (GameData.Instance.cloudSave && !uploadDataChk)
         {
             GameData.Instance._playerData.cloudSaveData = task.Result.Value.ToString();
             GameData.Instance.GameMN.ShowCloudSaveTime();
@@ -117,6 +117,10 @@ public class MnFirebase : MonoBehaviour
     {
         var task = _reference.Child("Notice").Child(GameData.Instance._userCode).GetValueAsync();
         yield return new WaitUntil(() => task.IsCompleted);
+        if (task.IsFaulted)
+        {
+            yield break;
+        }
 
         foreach (Transform t in _rewardPool)
         {
