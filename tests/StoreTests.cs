@@ -109,7 +109,7 @@ public class StoreTests
         System.IO.File.WriteAllText(FirebaseDatabase.FilePath, "offline");
         Player.Tap("Mail_5");
         Player.Wait(0.5f);
-        Assert.True(Game.Sees("Toast/ToastText: No saved game was found."));
+        Assert.True(Game.Sees("Mail_5/MailTitle: Saved game"));
         Assert.Equal(500, GameData.Instance._playerData._totCoin);
         System.IO.File.WriteAllText(FirebaseDatabase.FilePath, database);
 

@@ -144,6 +144,10 @@ public class MnFirebase : MonoBehaviour
         yield return new WaitUntil(() => task.IsCompleted);
 
         GameData.Instance.UIMN.OpenLoading(false);
+        if (task.IsFaulted)
+        {
+            yield break;
+        }
         obj.GetDataDone();
     }
 
