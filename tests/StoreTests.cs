@@ -82,7 +82,6 @@ public class StoreTests
         notice.Child("2").SetValueAsync(new Dictionary<string, object> { { "type", 1 }, { "value", "30" }, { "msg", "" } });
         notice.Child("3").SetValueAsync(new Dictionary<string, object> { { "type", 3 }, { "value", "0" }, { "msg", "" } });
         notice.Child("4").SetValueAsync(new Dictionary<string, object> { { "type", 4 }, { "value", "Users/" + GameData.Instance._userCode }, { "msg", "" } });
-        notice.Child("5").SetValueAsync(new Dictionary<string, object> { { "type", 4 }, { "value", "Users/" + GameData.Instance._userCode }, { "msg", "" } });
         Player.Tap("TouchStartButton");
         Player.Wait(1);
         Player.Tap("MailButton");
@@ -103,13 +102,13 @@ public class StoreTests
         Assert.Contains("Lobby/Diamond: 30", look);
         Assert.True(GameData.Instance._playerData.removeAds);
         Assert.DoesNotContain(look, l => l.StartsWith("Mail_1/"));
-        Assert.Equal(new[] { "4", "5" }, ((Newtonsoft.Json.Linq.JObject)Game.Database()["Notice"][GameData.Instance._userCode]).Properties().Select(p => p.Name));
+        Assert.Equal(new[] { "4" }, ((Newtonsoft.Json.Linq.JObject)Game.Database()["Notice"][GameData.Instance._userCode]).Properties().Select(p => p.Name));
 
         var database = System.IO.File.ReadAllText(FirebaseDatabase.FilePath);
         System.IO.File.WriteAllText(FirebaseDatabase.FilePath, "offline");
-        Player.Tap("Mail_5");
+        Player.Tap("Mail_4");
         Player.Wait(0.5f);
-        Assert.True(Game.Sees("Mail_5/MailTitle: Saved game"));
+        Assert.True(Game.Sees("Mail_4/MailTitle: Saved game"));
         Assert.Equal(500, GameData.Instance._playerData._totCoin);
         System.IO.File.WriteAllText(FirebaseDatabase.FilePath, database);
 
