@@ -122,7 +122,7 @@ public class AdsManager : MonoBehaviour
                     break;
                 case 7:
                     GameData.Instance.UIMN.OpenLoading(false);
-                    GameData.Instance.ReardMN.ChargeAdsSupply();
+                    GameData.Instance.RewardMN.ChargeAdsSupply();
                     GameData.Instance._firebaseMN.PlayLogEvent("AdsSupplyBox");
                     break;
                 case 8:
@@ -185,22 +185,22 @@ public class AdsManager : MonoBehaviour
 					tT = Localization.Get("UI1");
 					GameData.Instance.UIMN.OpenToast(tT);
 					GameData.Instance.UIMN.OpenLoading(false);
-					GameData.Instance.ReardMN.CheckSupplyAmountDone();
+					GameData.Instance.RewardMN.CheckSupplyAmountDone();
                     break;
                 case 8:
 					tT = Localization.Get("UI1");
 					GameData.Instance.UIMN.OpenToast(tT);
-					GameData.Instance.ReardMN.PlaySupplyCancle();
+					GameData.Instance.RewardMN.PlaySupplyCancle();
                     break;
                 case 9:
 					tT = Localization.Get("UI1");
 					GameData.Instance.UIMN.OpenToast(tT);
-					GameData.Instance.ReardMN.PlaySupplyCancle();
+					GameData.Instance.RewardMN.PlaySupplyCancle();
                     break;
                 case 10:
 					tT = Localization.Get("UI1");
 					GameData.Instance.UIMN.OpenToast(tT);
-					GameData.Instance.ReardMN.PlaySupplyCancle();
+					GameData.Instance.RewardMN.PlaySupplyCancle();
                     break;
             }
         }

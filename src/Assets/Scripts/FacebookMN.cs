@@ -82,7 +82,7 @@ public class FacebookMN : MonoBehaviour
         {
             _socialDone = false;
             Debug.Log( "User cancelled login" );
-            GameData.Instance._firebaseMN.FacebookLoginFaield();
+            GameData.Instance._firebaseMN.FacebookLoginFailed();
         }
     }
 }

@@ -22,7 +22,7 @@ public class GameData
     public MnResource MnResource;
     public MnFirebase _firebaseMN;
     public AdsManager _adsManager;
-    public MnReward ReardMN;
+    public MnReward RewardMN;
     public MnAmmo AmmoMN;
     public MnSkill SkillMN;
     public MnFire FireMN;

@@ -189,7 +189,7 @@ public class MnFirebase : MonoBehaviour
 
         if (task.IsFaulted || task.IsCanceled)
         {
-            FacebookLoginFaield();
+            FacebookLoginFailed();
             yield break;
         }
 
@@ -199,7 +199,7 @@ public class MnFirebase : MonoBehaviour
         GameData.Instance.GameMN.SetStartSocialDone();
     }
 
-    public void FacebookLoginFaield()
+    public void FacebookLoginFailed()
     {
         GameData.Instance.UIMN.OpenToast(Localization.Get("UI67"));
     }

@@ -20,7 +20,7 @@ public class MnReward : MonoBehaviour
 
     void Awake()
     {
-        GameData.Instance.ReardMN = this;
+        GameData.Instance.RewardMN = this;
     }
 
     // 구매 확인 (광고제거, 스페셜 상품)

@@ -585,7 +585,7 @@ public class MnStage : MonoBehaviour
 
 		GameData.Instance.UIMN._noticeType = 1;
 
-		GameData.Instance.UIMN.OpenNotice(1, 1, title, text, gameObject, "SteagePauseNoBefore", gameObject, "StagePauseYes");
+		GameData.Instance.UIMN.OpenNotice(1, 1, title, text, gameObject, "StagePauseNoBefore", gameObject, "StagePauseYes");
 	}
 
 	public void StagePauseYes()
@@ -595,7 +595,7 @@ public class MnStage : MonoBehaviour
 		GameData.Instance.UIMN.CloseNotice();
 	}
 
-	public void SteagePauseNoBefore() //포기하기 (광고 최종)
+	public void StagePauseNoBefore() //포기하기 (광고 최종)
 	{
 		GameData.Instance.UIMN.CloseNotice();
 
@@ -1300,7 +1300,7 @@ public class MnStage : MonoBehaviour
 				break;
 		}
 
-		GameData.Instance.ReardMN.PlaySupplyResultDone();
+		GameData.Instance.RewardMN.PlaySupplyResultDone();
 		PlaySupplyGo();
 	}
 }

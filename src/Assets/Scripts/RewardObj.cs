@@ -144,8 +144,8 @@ public class RewardObj : MonoBehaviour
 
     public void GetDataDone()
     {
-        GameData.Instance.ReardMN._dataPath = _code;
-        GameData.Instance.ReardMN.RewardProcess(_type, _count);
-        GameData.Instance.ReardMN.GetDataDone(gameObject);
+        GameData.Instance.RewardMN._dataPath = _code;
+        GameData.Instance.RewardMN.RewardProcess(_type, _count);
+        GameData.Instance.RewardMN.GetDataDone(gameObject);
     }
 }

@@ -123,7 +123,7 @@ public class InAppPurchase : MonoBehaviour, IStoreListener {
 				GameData.Instance.UIMN.OpenLoading(false);
 					Debug.Log("구매 복원 성공");
 
-				GameData.Instance.ReardMN.GetRemoveAdsDone();
+				GameData.Instance.RewardMN.GetRemoveAdsDone();
 				string dir = Localization.Get("UI247");
 				GameData.Instance.UIMN.OpenToast(dir);
 
@@ -194,7 +194,7 @@ public class InAppPurchase : MonoBehaviour, IStoreListener {
 		if(chkReceipt) {
 				Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
 
-			GameData.Instance.ReardMN.PurchaseCallBack();
+			GameData.Instance.RewardMN.PurchaseCallBack();
 			
 			if(!ADJCheck) {
 				LogData(args);

@@ -128,7 +128,7 @@ public class MnGame : MonoBehaviour
         yield return StartCoroutine(GameData.Instance._adsManager._admobMN.InitAd());
         yield return StartCoroutine(GameData.Instance._firebaseMN.InitFirebase());
 
-        GameData.Instance.ReardMN.ItemPurchaseChk();
+        GameData.Instance.RewardMN.ItemPurchaseChk();
 
         CheckOptionProperties();
         SetStartLoadingDone();
@@ -200,8 +200,8 @@ public class MnGame : MonoBehaviour
 
     public void CheckSupplyBoxDone(double values)
     {
-        GameData.Instance.ReardMN._saveDailyTimer = values;
-        GameData.Instance.ReardMN.InitSupplyBox();
+        GameData.Instance.RewardMN._saveDailyTimer = values;
+        GameData.Instance.RewardMN.InitSupplyBox();
         GameData.Instance.UIMN.OpenSupplyBox();
 
         GameData.Instance.GameMN._dailyCoinObj.PlayReverse();
@@ -531,7 +531,7 @@ public class MnGame : MonoBehaviour
                 break;
             case 18:
                 // 보급상자 팝업 닫기
-                GameData.Instance.ReardMN.PlaySupplyEnd();
+                GameData.Instance.RewardMN.PlaySupplyEnd();
                 break;
         }
 #endregion
