@@ -81,7 +81,6 @@ public class AmmoEnemyFire : MonoBehaviour
     {
         if (collision.collider.CompareTag("Ammo"))
         {
-            Vector3 _pos = collision.contacts[0].point;
             AmmoObj _tAmmoObj = collision.gameObject.GetComponent<AmmoObj>();
             Vector2 _ranVec = Vector3.zero;
             switch (index)
@@ -96,8 +95,7 @@ public class AmmoEnemyFire : MonoBehaviour
                     break;
             }
 
-            Vector3 tmp = Vector3.Reflect(_tAmmoObj._dirVec, ((collision.contacts[0].normal + _ranVec) * -1));
-            _tAmmoObj._dirVec = tmp;
+            _tAmmoObj._dirVec = Vector3.Reflect(_tAmmoObj._dirVec, ((collision.contacts[0].normal + _ranVec) * -1));
 
 
             ShowTouchEffect(collision.contacts[0].point);

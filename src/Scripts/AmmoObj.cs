@@ -202,15 +202,13 @@ public class AmmoObj : MonoBehaviour
 		switch (collision.collider.tag)
         {
             case "Wall":                
-                Vector3 tmp = Vector3.Reflect(this._dirVec, collision.contacts[0].normal);
-                this._dirVec = tmp;
+                this._dirVec = Vector3.Reflect(this._dirVec, collision.contacts[0].normal);
                 GameData.Instance.EffectMN.ShowEff1(collision.contacts[0].point);
                 GameData.Instance.SoundMN.PlayEffectSound(7);
                 break;
             case "Enemy":
                 EnemyST _tEST = collision.collider.GetComponent<EnemyST>();
-                tmp = Vector3.Reflect(this._dirVec, collision.contacts[0].normal);
-                this._dirVec = tmp;
+                this._dirVec = Vector3.Reflect(this._dirVec, collision.contacts[0].normal);
 
                 float getSpeed = GameData.Instance.SkillMN.SkillReflectSpeed();
                 _nowCharMV = (int)(_nowCharMV * getSpeed);

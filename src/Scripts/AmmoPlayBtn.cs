@@ -41,6 +41,5 @@ public class AmmoPlayBtn : MonoBehaviour
 
 	public void ShowNowAmmo()
 	{
-        int nowNum = GameData.Instance._playerData._ammoNowSet[0];
 	}
 }

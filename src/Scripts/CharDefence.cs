@@ -33,7 +33,6 @@ public class CharDefence : MonoBehaviour
         
         if (collision.collider.CompareTag("Ammo")) // 암모값.
         {
-			Vector3 _pos = collision.contacts[0].point;
             AmmoObj _tAmmoObj = collision.gameObject.GetComponent<AmmoObj>();
 
             Vector2 _ranVec = Vector3.zero;
@@ -51,9 +50,8 @@ public class CharDefence : MonoBehaviour
                     break;
             }
 
-            Vector3 tmpNormal = (Vector3)(collision.contacts[0].normal + _ranVec).normalized;
-            Vector3 tmp = Vector3.Reflect(_tAmmoObj._dirVec, tmpNormal * -1);
-            _tAmmoObj._dirVec = tmp;
+            Vector3 tmpNormal = (collision.contacts[0].normal + _ranVec).normalized;
+            _tAmmoObj._dirVec = Vector3.Reflect(_tAmmoObj._dirVec, tmpNormal * -1);
 
             ShowTouchEffect(collision.contacts[0].point);
 

@@ -289,7 +289,6 @@ public class MnSkill : MonoBehaviour
     {
         string title = string.Empty;
         string message = string.Empty;
-        string toast = string.Empty;
 
         GameData.Instance._firebaseMN.PlayLogEvent("SkillUp" + index);
 

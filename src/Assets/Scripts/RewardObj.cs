@@ -47,7 +47,7 @@ public class RewardObj : MonoBehaviour
 
         _text = msg;
 
-        bool chk = _text.Length > 1 ? true : false;
+        bool chk = _text.Length > 1;
 
         switch (_type)
         {

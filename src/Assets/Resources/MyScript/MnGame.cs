@@ -1049,56 +1049,47 @@ public class MnGame : MonoBehaviour
     //Cost계산
     public int nowAtCoin()
     {
-        int tmp = (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charAtLV, _atLvUpStep));
-        return tmp;
+        return (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charAtLV, _atLvUpStep));
     }
 
     public int nowANCoin()
     {
-        int tmp = (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charAnLV, _anLvUpStep));
-        return tmp;
+        return (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charAnLV, _anLvUpStep));
     }
 
     public int nowHPCoin()
     {
-        int tmp = (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charHpLV, _hpLvUpStep));
-        return tmp;
+        return (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charHpLV, _hpLvUpStep));
     }
 
     public int nowASCoin()
     {
-        int tmp = (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charAsLV, _asLvUpStep));
-        return tmp;
+        return (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charAsLV, _asLvUpStep));
     }
 
     public int nowRSCoin()
     {
-        int tmp = (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charRsLV, _rsLvUpStep));
-        return tmp;
+        return (int)(10f * Mathf.Pow(1f * GameData.Instance._playerData._charRsLV, _rsLvUpStep));
     }
 
     public int nowMisile1Dia()
     {
-        int tmp = (GameData.Instance._playerData._ammoData[1].lv) * 5;
-        return tmp;
+        return GameData.Instance._playerData._ammoData[1].lv * 5;
     }
 
     public int nowMisile2Dia()
     {
-        int tmp = (GameData.Instance._playerData._ammoData[2].lv) * 5;
-        return tmp;
+        return GameData.Instance._playerData._ammoData[2].lv * 5;
     }
 
     public int nowMisile3Dia()
     {
-        int tmp = (GameData.Instance._playerData._ammoData[3].lv) * 5;
-        return tmp;
+        return GameData.Instance._playerData._ammoData[3].lv * 5;
     }
 
     public int nowMisile4Dia()
     {
-        int tmp = (GameData.Instance._playerData._ammoData[4].lv) * 5;
-        return tmp;
+        return GameData.Instance._playerData._ammoData[4].lv * 5;
     }
 
     public int nowArmorDia()
@@ -1111,8 +1102,7 @@ public class MnGame : MonoBehaviour
         {
             GameData.Instance._playerData._charDfLV = 1;
         }
-        int tmp = (GameData.Instance._playerData._charDfLV) * 2;
-        return tmp;
+        return GameData.Instance._playerData._charDfLV * 2;
     }
 
     public int nowSkillDia(int num)
@@ -1315,9 +1305,7 @@ public class MnGame : MonoBehaviour
         normalReward = GameData.Instance._stageList[GameData.Instance._nowStage].NomalClearReward;
 
 
-        GameData.StageMyList tS;
-        tS = new GameData.StageMyList();
-        tS = GameData.Instance._playerData._stageMyList[GameData.Instance._nowStage];
+        GameData.StageMyList tS = GameData.Instance._playerData._stageMyList[GameData.Instance._nowStage];
 
         if (tS.Clear == 2)
         {
