@@ -175,7 +175,7 @@ public class AmmoObj : MonoBehaviour
 	private void OnTriggerEnter2D(Collider2D other)
 	{
         //관통
-        if (_nowAmmoType == 1)
+        if (_nowAmmoType == (int)MnAmmo.AmmoType.penetration)
         {
             if (other.CompareTag("Enemy"))
             {

@@ -56,15 +56,15 @@ public class CharDefence : MonoBehaviour
             ShowTouchEffect(collision.contacts[0].point);
 
             //slow
-            if(_tAmmoObj._nowAmmoType == 2)
+            if(_tAmmoObj._nowAmmoType == (int)MnAmmo.AmmoType.slow)
             {
-                _enemyST.SetDamageStateChk(2);
+                _enemyST.SetDamageStateChk((int)MnAmmo.AmmoType.slow);
             }
-            else if(_tAmmoObj._nowAmmoType == 3)
+            else if(_tAmmoObj._nowAmmoType == (int)MnAmmo.AmmoType.ice)
             {
                 if(_enemyST.index != 8)
                 {
-					_enemyST.SetDamageStateChk(3);
+					_enemyST.SetDamageStateChk((int)MnAmmo.AmmoType.ice);
 				}
             }
 
@@ -109,7 +109,7 @@ public class CharDefence : MonoBehaviour
 
         if(GameData.Instance._playerData._charDaLV > 1)
         {
-            float getVal = _charHP * GameData.Instance.GameMN.skillNowValue(15);
+            float getVal = _charHP * GameData.Instance.GameMN.skillNowValue((int)CHARSKILL.DA);
             _charHP -= getVal;
         }
 

@@ -406,9 +406,9 @@ public class EnemyST : MonoBehaviour
 
         int tDmg = dmg;
         float tRate = UnityEngine.Random.Range(0f, 1f);
-        if (tRate < GameData.Instance.GameMN.skillNowValue(13))
+        if (tRate < GameData.Instance.GameMN.skillNowValue((int)CHARSKILL.CR))
         {
-            tDmg = (int)(dmg * GameData.Instance.GameMN.skillNowValue(14));
+            tDmg = (int)(dmg * GameData.Instance.GameMN.skillNowValue((int)CHARSKILL.CV));
             GameData.Instance.EffectMN.ShowText(pos, tDmg, "CD00EEFF", true);
         }
         else
@@ -479,7 +479,7 @@ public class EnemyST : MonoBehaviour
         }
         if (GameData.Instance._playerData._charCzLV > 1)
         {
-            int tC = (int)(tH * GameData.Instance.GameMN.skillNowValue(17));
+            int tC = (int)(tH * GameData.Instance.GameMN.skillNowValue((int)CHARSKILL.CZ));
             if (tC < 1)
             {
                 tC = 1;

@@ -633,7 +633,7 @@ public class MnSlot : MonoBehaviour
 
         if(GameData.Instance._playerData._charLuLV>1)
         {
-            skillAmount = (int)GameData.Instance.GameMN.skillNowValue(19);
+            skillAmount = (int)GameData.Instance.GameMN.skillNowValue((int)CHARSKILL.LU);
             Debug.Log(skillAmount);
         }
 
@@ -677,9 +677,9 @@ public class MnSlot : MonoBehaviour
                 defScore = 1; // 미사일 타입 1 비율
                 setGetValue = amount * setTyp * defScore * resultTime * adTimeBuff * skillAmount;
 
-                GameData.AmmoType typ1 = GameData.Instance._playerData._ammoData[1];
+                GameData.AmmoType typ1 = GameData.Instance._playerData._ammoData[(int)AMMOTYPE.TC];
                 typ1.amount += setGetValue;
-                GameData.Instance._playerData._ammoData[1] = typ1;
+                GameData.Instance._playerData._ammoData[(int)AMMOTYPE.TC] = typ1;
 
                 GameData.Instance.AmmoMN.ShowDefaultMisileData();
                 GameData.Instance._firebaseMN.PlayLogEvent("slotGetMissile1");
@@ -691,9 +691,9 @@ public class MnSlot : MonoBehaviour
                 defScore = 1; // 미사일 타입 2 비율
                 setGetValue = amount * setTyp * defScore * resultTime * adTimeBuff * skillAmount;
 
-                GameData.AmmoType typ2 = GameData.Instance._playerData._ammoData[2];
+                GameData.AmmoType typ2 = GameData.Instance._playerData._ammoData[(int)AMMOTYPE.BC];
                 typ2.amount += setGetValue;
-                GameData.Instance._playerData._ammoData[2] = typ2;
+                GameData.Instance._playerData._ammoData[(int)AMMOTYPE.BC] = typ2;
 
                 GameData.Instance.AmmoMN.ShowDefaultMisileData();
                 GameData.Instance._firebaseMN.PlayLogEvent("slotGetMissile2");
@@ -705,9 +705,9 @@ public class MnSlot : MonoBehaviour
                 defScore = 1; // 미사일 타입 3 비율
                 setGetValue = amount * setTyp * defScore * resultTime * adTimeBuff * skillAmount;
 
-                GameData.AmmoType typ3 = GameData.Instance._playerData._ammoData[3];
+                GameData.AmmoType typ3 = GameData.Instance._playerData._ammoData[(int)AMMOTYPE.EP];
                 typ3.amount += setGetValue;
-                GameData.Instance._playerData._ammoData[3] = typ3;
+                GameData.Instance._playerData._ammoData[(int)AMMOTYPE.EP] = typ3;
                 
                 GameData.Instance.AmmoMN.ShowDefaultMisileData();
                 GameData.Instance._firebaseMN.PlayLogEvent("slotGetMissile3");
@@ -719,9 +719,9 @@ public class MnSlot : MonoBehaviour
                 defScore = 1; // 미사일 타입 4 비율
                 setGetValue = amount * setTyp * defScore * resultTime * adTimeBuff * skillAmount;
 
-                GameData.AmmoType typ4 = GameData.Instance._playerData._ammoData[4];
+                GameData.AmmoType typ4 = GameData.Instance._playerData._ammoData[(int)AMMOTYPE.PM];
                 typ4.amount += setGetValue;
-                GameData.Instance._playerData._ammoData[4] = typ4;
+                GameData.Instance._playerData._ammoData[(int)AMMOTYPE.PM] = typ4;
 
                 GameData.Instance.AmmoMN.ShowDefaultMisileData();
                 GameData.Instance._firebaseMN.PlayLogEvent("slotGetMissile4");

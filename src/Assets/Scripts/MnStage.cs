@@ -1026,7 +1026,7 @@ public class MnStage : MonoBehaviour
 
 			if(GameData.Instance._playerData._charDlLV > 1)
 			{
-				int d = (int)(dmg * GameData.Instance.GameMN.skillNowValue(16));
+				int d = (int)(dmg * GameData.Instance.GameMN.skillNowValue((int)CHARSKILL.DL));
 
 				if (d < 1)
 				{

@@ -889,9 +889,9 @@ public class MnGame : MonoBehaviour
         {
             GameData.Instance._playerData._totDia -= _getDia;
             GameData.AmmoType tmpAmmoValue;
-            tmpAmmoValue = GameData.Instance._playerData._ammoData[1];
+            tmpAmmoValue = GameData.Instance._playerData._ammoData[(int)AMMOTYPE.TC];
             tmpAmmoValue.lv++;
-            GameData.Instance._playerData._ammoData[1] = tmpAmmoValue;
+            GameData.Instance._playerData._ammoData[(int)AMMOTYPE.TC] = tmpAmmoValue;
             GameData.Instance.UIMN.DrawUserInfo();
             GameData.Instance.UIMN.OpenToast(Localization.Get("UI264", true));
             GameData.Instance.SaveData();
@@ -912,9 +912,9 @@ public class MnGame : MonoBehaviour
         {
             GameData.Instance._playerData._totDia -= _getDia;
             GameData.AmmoType tmpAmmoValue;
-            tmpAmmoValue = GameData.Instance._playerData._ammoData[2];
+            tmpAmmoValue = GameData.Instance._playerData._ammoData[(int)AMMOTYPE.BC];
             tmpAmmoValue.lv++;
-            GameData.Instance._playerData._ammoData[2] = tmpAmmoValue;
+            GameData.Instance._playerData._ammoData[(int)AMMOTYPE.BC] = tmpAmmoValue;
             GameData.Instance.UIMN.DrawUserInfo();
             GameData.Instance.UIMN.OpenToast(Localization.Get("UI264", true));
             GameData.Instance.SaveData();
@@ -935,9 +935,9 @@ public class MnGame : MonoBehaviour
         {
             GameData.Instance._playerData._totDia -= _getDia;
             GameData.AmmoType tmpAmmoValue;
-            tmpAmmoValue = GameData.Instance._playerData._ammoData[3];
+            tmpAmmoValue = GameData.Instance._playerData._ammoData[(int)AMMOTYPE.EP];
             tmpAmmoValue.lv++;
-            GameData.Instance._playerData._ammoData[3] = tmpAmmoValue;
+            GameData.Instance._playerData._ammoData[(int)AMMOTYPE.EP] = tmpAmmoValue;
             GameData.Instance.UIMN.DrawUserInfo();
             GameData.Instance.UIMN.OpenToast(Localization.Get("UI264", true));
             GameData.Instance.SaveData();
@@ -958,9 +958,9 @@ public class MnGame : MonoBehaviour
         {
             GameData.Instance._playerData._totDia -= _getDia;
             GameData.AmmoType tmpAmmoValue;
-            tmpAmmoValue = GameData.Instance._playerData._ammoData[4];
+            tmpAmmoValue = GameData.Instance._playerData._ammoData[(int)AMMOTYPE.PM];
             tmpAmmoValue.lv++;
-            GameData.Instance._playerData._ammoData[4] = tmpAmmoValue;
+            GameData.Instance._playerData._ammoData[(int)AMMOTYPE.PM] = tmpAmmoValue;
             GameData.Instance.UIMN.DrawUserInfo();
             GameData.Instance.UIMN.OpenToast(Localization.Get("UI264", true));
             GameData.Instance.SaveData();
@@ -1006,31 +1006,31 @@ public class MnGame : MonoBehaviour
             GameData.Instance.UIMN.DrawUserInfo();
             switch (LvUpSkillNum)
             {
-                case 13:
+                case (int)CHARSKILL.CR:
                     GameData.Instance._playerData._charCrLV++;
                     break;
-                case 14:
+                case (int)CHARSKILL.CV:
                     GameData.Instance._playerData._charCvLV++;
                     break;
-                case 15:
+                case (int)CHARSKILL.DA:
                     GameData.Instance._playerData._charDaLV++;
                     break;
-                case 16:
+                case (int)CHARSKILL.DL:
                     GameData.Instance._playerData._charDlLV++;
                     break;
-                case 17:
+                case (int)CHARSKILL.CZ:
                     GameData.Instance._playerData._charCzLV++;
                     break;
-                case 18:
+                case (int)CHARSKILL.HO:
                     GameData.Instance._playerData._charHoLV++;
                     break;
-                case 19:
+                case (int)CHARSKILL.LU:
                     GameData.Instance._playerData._charLuLV++;
                     break;
-                case 20:
+                case (int)CHARSKILL.BO1:
                     GameData.Instance._playerData._charBo1LV++;
                     break;
-                case 21:
+                case (int)CHARSKILL.BO2:
                     GameData.Instance._playerData._charBo2LV++;
                     break;
             }
@@ -1074,22 +1074,22 @@ public class MnGame : MonoBehaviour
 
     public int nowMisile1Dia()
     {
-        return GameData.Instance._playerData._ammoData[1].lv * 5;
+        return GameData.Instance._playerData._ammoData[(int)AMMOTYPE.TC].lv * 5;
     }
 
     public int nowMisile2Dia()
     {
-        return GameData.Instance._playerData._ammoData[2].lv * 5;
+        return GameData.Instance._playerData._ammoData[(int)AMMOTYPE.BC].lv * 5;
     }
 
     public int nowMisile3Dia()
     {
-        return GameData.Instance._playerData._ammoData[3].lv * 5;
+        return GameData.Instance._playerData._ammoData[(int)AMMOTYPE.EP].lv * 5;
     }
 
     public int nowMisile4Dia()
     {
-        return GameData.Instance._playerData._ammoData[4].lv * 5;
+        return GameData.Instance._playerData._ammoData[(int)AMMOTYPE.PM].lv * 5;
     }
 
     public int nowArmorDia()
@@ -1112,39 +1112,39 @@ public class MnGame : MonoBehaviour
         switch(num)
         {
             //치명타 확률
-            case 13:
+            case (int)CHARSKILL.CR:
                 rn = GameData.Instance._playerData._charCrLV * 1;
                 break;
             //치명타 데미지
-            case 14:
+            case (int)CHARSKILL.CV:
                 rn = GameData.Instance._playerData._charCvLV * 1;
                 break;
             //방패 힐량
-            case 15:
+            case (int)CHARSKILL.DA:
                 rn = GameData.Instance._playerData._charDaLV * 1;
                 break;
             //방패 힐타입
-            case 16:
+            case (int)CHARSKILL.DL:
                 rn = GameData.Instance._playerData._charDlLV * 1;
                 break;
             //힐 쿨타임
-            case 17:
+            case (int)CHARSKILL.CZ:
                 rn = GameData.Instance._playerData._charCzLV * 2;
                 break;
             //즉발 힐후
-            case 18:
+            case (int)CHARSKILL.HO:
                 rn = GameData.Instance._playerData._charHoLV * 10;
                 break;
             //체인 사정거리
-            case 19:
+            case (int)CHARSKILL.LU:
                 rn = GameData.Instance._playerData._charLuLV * 20;
                 break;
             //drone
-            case 20:
+            case (int)CHARSKILL.BO1:
                 rn = GameData.Instance._playerData._charBo1LV * 1;
                 break;
             //strike
-            case 21:
+            case (int)CHARSKILL.BO2:
                 rn = GameData.Instance._playerData._charBo2LV * 100;
                 break;
         }
@@ -1159,7 +1159,7 @@ public class MnGame : MonoBehaviour
         switch (num)
         {
             //치명타 확률
-            case 13:
+            case (int)CHARSKILL.CR:
                 if(GameData.Instance._playerData._charCrLV == 1)
                 {
                     rn = 0f;
@@ -1170,7 +1170,7 @@ public class MnGame : MonoBehaviour
                 }
                 break;
             //치명타 데미지
-            case 14:
+            case (int)CHARSKILL.CV:
                 if (GameData.Instance._playerData._charCvLV == 1)
                 {
                     rn = 1.5f;
@@ -1181,7 +1181,7 @@ public class MnGame : MonoBehaviour
                 }
                 break;
             //방패 힐량
-            case 15:
+            case (int)CHARSKILL.DA:
                 if (GameData.Instance._playerData._charDaLV == 1)
                 {
                     rn = 0f;
@@ -1192,7 +1192,7 @@ public class MnGame : MonoBehaviour
                 }
                 break;
             //방패 힐타입
-            case 16:
+            case (int)CHARSKILL.DL:
                 if (GameData.Instance._playerData._charDlLV == 1)
                 {
                     rn = 0f;
@@ -1203,7 +1203,7 @@ public class MnGame : MonoBehaviour
                 }
                 break;
             //힐 쿨타임
-            case 17:
+            case (int)CHARSKILL.CZ:
                 if (GameData.Instance._playerData._charCzLV == 1)
                 {
                     rn = 0f;
@@ -1214,19 +1214,19 @@ public class MnGame : MonoBehaviour
                 }
                 break;
             //즉발 힐후
-            case 18:
+            case (int)CHARSKILL.HO:
                 rn = 1.5f + GameData.Instance._playerData._charHoLV * 0.5f;
                 break;
             //체인 사정거리
-            case 19:
+            case (int)CHARSKILL.LU:
                 rn = GameData.Instance._playerData._charLuLV;
                 break;
             //drone
-            case 20:
+            case (int)CHARSKILL.BO1:
                 rn = GameData.Instance._playerData._charBo1LV;
                 break;
             //strike
-            case 21:
+            case (int)CHARSKILL.BO2:
                 rn = GameData.Instance._playerData._charBo2LV;
                 break;
         }
@@ -1241,39 +1241,39 @@ public class MnGame : MonoBehaviour
         switch (num)
         {
             //치명타 확률
-            case 13:
+            case (int)CHARSKILL.CR:
                 rn = 0.03f + (GameData.Instance._playerData._charCrLV + 1) * 0.01f;
                 break;
             //치명타 데미지
-            case 14:
+            case (int)CHARSKILL.CV:
                 rn = 1.4f + (GameData.Instance._playerData._charCvLV + 1) * 0.1f;
                 break;
             //방패 힐량
-            case 15:
+            case (int)CHARSKILL.DA:
                 rn = 0.08f + (GameData.Instance._playerData._charDaLV + 1) * 0.02f;
                 break;
             //방패 힐타입
-            case 16:
+            case (int)CHARSKILL.DL:
                 rn = 0.08f + (GameData.Instance._playerData._charDlLV + 1) * 0.01f;
                 break;
             //힐 쿨타임
-            case 17:
+            case (int)CHARSKILL.CZ:
                 rn = 0.08f + (GameData.Instance._playerData._charCzLV + 1) * 0.01f;
                 break;
             //즉발 힐후
-            case 18:
+            case (int)CHARSKILL.HO:
                 rn = 1.5f + (GameData.Instance._playerData._charHoLV + 1) * 0.5f;
                 break;
             //체인 사정거리
-            case 19:
+            case (int)CHARSKILL.LU:
                 rn = GameData.Instance._playerData._charLuLV + 1;
                 break;
             //drone
-            case 20:
+            case (int)CHARSKILL.BO1:
                 rn = GameData.Instance._playerData._charBo1LV + 1;
                 break;
             //strike
-            case 21:
+            case (int)CHARSKILL.BO2:
                 rn = GameData.Instance._playerData._charBo2LV + 1;
                 break;
         }
