@@ -227,9 +227,9 @@ public class MnStage : MonoBehaviour
 
 		for (int i = 0; i < _stageBtnPool.childCount; i++)
 		{
-			var mon = _stageBtnPool.GetChild(i).GetComponent<StageButton>();
+			var btn = _stageBtnPool.GetChild(i).GetComponent<StageButton>();
 
-			_stageBtnObjList.Add(mon);
+			_stageBtnObjList.Add(btn);
 		}
 	}
 
@@ -270,11 +270,11 @@ public class MnStage : MonoBehaviour
 		{
 			Debug.Log("신규 스테이지가 없습니다.");
 
-			var gap = _stageBtnObjList.Count - 1;
-			var rY = _stageBtnObjList[gap]._yPos + 100f;
+			var last = _stageBtnObjList.Count - 1;
+			var rY = _stageBtnObjList[last]._yPos + 100f;
 			GameData.Instance.UIMN._uiObj[17].transform.localPosition = new Vector3(0, rY, 0);
 
-			_stageBtnObjList[gap].SetTargetThis();
+			_stageBtnObjList[last].SetTargetThis();
 		}
 	}
 
