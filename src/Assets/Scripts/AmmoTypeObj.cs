@@ -142,7 +142,7 @@ public class AmmoTypeObj : MonoBehaviour
                         string tTitle = Localization.Get("UI11");
                         string tText = string.Format(Localization.Get("UI12"), tmpMisileName, "2");
 
-                        GameData.Instance.UIMN.OpenNotice(1, 1, tTitle, tText,
+                        GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.TWOBUTTON, (int)DIALOGTYPE.DIA2, tTitle, tText,
                               this.gameObject, "ShowAdsForMisile", this.gameObject, "CloseAdsForMisile");
                     }
                     else

@@ -735,7 +735,7 @@ public class MnSlot : MonoBehaviour
         string title = Localization.Get("UI179");
         string setText = string.Format(Localization.Get("UI180"), getName, setGetValue);
 
-        GameData.Instance.UIMN.OpenNotice(0, 1, title, setText, gameObject, "ProcessResultDone", null, string.Empty);
+        GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA2, title, setText, gameObject, "ProcessResultDone", null, string.Empty);
     }
 
     public void ProcessResultDone()
@@ -835,7 +835,7 @@ public class MnSlot : MonoBehaviour
             {
                 string setTitle = Localization.Get("UI232");
                 string setText = Localization.Get("UI233");
-                GameData.Instance.UIMN.OpenNotice(1, 0, setTitle, setText, gameObject, "ShowAdBuffDone", null, string.Empty);
+                GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.TWOBUTTON, (int)DIALOGTYPE.DIA1, setTitle, setText, gameObject, "ShowAdBuffDone", null, string.Empty);
             }
         }
         else

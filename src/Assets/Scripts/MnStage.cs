@@ -585,7 +585,7 @@ public class MnStage : MonoBehaviour
 
 		GameData.Instance.UIMN._noticeType = 1;
 
-		GameData.Instance.UIMN.OpenNotice(1, 1, title, text, gameObject, "StagePauseNoBefore", gameObject, "StagePauseYes");
+		GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.TWOBUTTON, (int)DIALOGTYPE.DIA2, title, text, gameObject, "StagePauseNoBefore", gameObject, "StagePauseYes");
 	}
 
 	public void StagePauseYes()
@@ -611,7 +611,7 @@ public class MnStage : MonoBehaviour
 
 		GameData.Instance.UIMN._noticeType = 1;
 
-		GameData.Instance.UIMN.OpenNotice(1, 1, title, text, gameObject, "StageRestart", gameObject, "StageEndDraw");
+		GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.TWOBUTTON, (int)DIALOGTYPE.DIA2, title, text, gameObject, "StageRestart", gameObject, "StageEndDraw");
 	}
 
 	public void StageRestart()
@@ -651,7 +651,7 @@ public class MnStage : MonoBehaviour
 					string title = Localization.Get("UI103");
 					string text = Localization.Get("UI104");
 
-					GameData.Instance.UIMN.OpenNotice(1, 1, title, text, gameObject, "SetRebirth", gameObject, "StageEndLoseDone");
+					GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.TWOBUTTON, (int)DIALOGTYPE.DIA2, title, text, gameObject, "SetRebirth", gameObject, "StageEndLoseDone");
 				}
 				else
 				{
@@ -686,7 +686,7 @@ public class MnStage : MonoBehaviour
 			GameData.Instance.UIMN._noticeType = 3;
 			string title = Localization.Get("UI23");
 			string text = Localization.Get("UI105");
-			GameData.Instance.UIMN.OpenNotice(0, 1, title, text, gameObject, "StageEndLoseDone");
+			GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA2, title, text, gameObject, "StageEndLoseDone");
 		}
 	}
 
@@ -1149,7 +1149,7 @@ public class MnStage : MonoBehaviour
 						string title = Localization.Get("UI23");
 						string text = Localization.Get("UI227");
 
-						GameData.Instance.UIMN.OpenNotice(1, 1, title, text, gameObject, "SetAdsHealDone", gameObject, "SetAdsHealCancle");
+						GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.TWOBUTTON, (int)DIALOGTYPE.DIA2, title, text, gameObject, "SetAdsHealDone", gameObject, "SetAdsHealCancle");
 					}
 					else
 					{

@@ -30,7 +30,7 @@ public class MnTutorial : MonoBehaviour
         }
         PlayerPrefs.SetInt(key, 1);
         Time.timeScale = 0f;
-        GameData.Instance.UIMN.OpenNotice(0, 1, Localization.Get("UI23"), Localization.Get(text), gameObject, "CloseTuto");
+        GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA2, Localization.Get("UI23"), Localization.Get(text), gameObject, "CloseTuto");
     }
 
     public void CloseTuto()

@@ -292,7 +292,7 @@ public class MnGame : MonoBehaviour
             string _tit = Localization.Get("UI11", true);
             string _msg = Localization.Get("UI41", true);
 
-            GameData.Instance.UIMN.OpenNotice(0, 1, _tit, _msg, this.gameObject, "QuitGame");
+            GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA2, _tit, _msg, this.gameObject, "QuitGame");
         }
     }
 
@@ -542,7 +542,7 @@ public class MnGame : MonoBehaviour
         string _tit = Localization.Get("UI11", true);
         string _msg = Localization.Get("UI42", true);
 
-        GameData.Instance.UIMN.OpenNotice(1, 0, _tit, _msg, gameObject, "QuitAdsGame");
+        GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.TWOBUTTON, (int)DIALOGTYPE.DIA1, _tit, _msg, gameObject, "QuitAdsGame");
     }
 
     //게임 플레이 시간
@@ -1380,7 +1380,7 @@ public class MnGame : MonoBehaviour
         GameData.Instance.UIMN.DrawUserInfo();
         string _msg = Localization.Get("UI56", true);
 
-        GameData.Instance.UIMN.OpenNotice(0,0, _tit, _msg, this.gameObject, "GameEndWinDone");
+        GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA1, _tit, _msg, this.gameObject, "GameEndWinDone");
 
         endType = 0;
     }
@@ -1631,7 +1631,7 @@ public class MnGame : MonoBehaviour
             string _tit = Localization.Get("UI11", true);
             string _msg = Localization.Get("UI65", true);
 
-            GameData.Instance.UIMN.OpenNotice(0, 1, _tit, _msg, this.gameObject, "GameVersionDone");
+            GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA2, _tit, _msg, this.gameObject, "GameVersionDone");
         }
         else
         {
@@ -1758,7 +1758,7 @@ public class MnGame : MonoBehaviour
         string _tit = Localization.Get("UI23", true);
         string _msg = Localization.Get("UI199", true);
 
-        GameData.Instance.UIMN.OpenNotice(0, 1, _tit, _msg, gameObject, "QuitGame");
+        GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA2, _tit, _msg, gameObject, "QuitGame");
     }
 
     public void LanguageEnglish()
