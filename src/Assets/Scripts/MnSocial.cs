@@ -72,14 +72,14 @@ public class MnSocial : MonoBehaviour {
 		if(success)
 		{
 			string noticemsg = string.Format("구글 로그인에 성공했습니다.\n재접속시 자동으로 로그인합니다.");
-			GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA1,string.Empty,noticemsg,null,string.Empty,null,string.Empty);
+			GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON,(int)DIALOGTYPE.DIA1,string.Empty,noticemsg,null,string.Empty,null,string.Empty);
 		}
 		else
 		{
 			Time.timeScale = 1;
 			_targetMethod = string.Empty;
 			string noticemsg = string.Format("구글 로그인에 실패했습니다.\n구글 서비스 및 네트워크를\n확인해보세요.");
-			GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON, (int)DIALOGTYPE.DIA1,string.Empty,noticemsg,null,string.Empty,null,string.Empty);
+			GameData.Instance.UIMN.OpenNotice((int)MODALTYPE.ONEBUTTON,(int)DIALOGTYPE.DIA1,string.Empty,noticemsg,null,string.Empty,null,string.Empty);
 		}
 	}
 	
