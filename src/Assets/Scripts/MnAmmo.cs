@@ -152,7 +152,7 @@ public class MnAmmo : MonoBehaviour {
         {
 			_nowAmmoObj = result;
 			_nowAmmoList.Add(result);
-			((AmmoObj)result)._charAT = _charAT;
+			result._charAT = _charAT;
 		}
 		
 		return result;
@@ -618,14 +618,12 @@ public class MnAmmo : MonoBehaviour {
 
 	public void OpenPlayMisileCoru(bool dir)
     {
-		bool _bool = true;
-		
 		if(!dir) {
 			_playAmmoBtn.ResetToBeginning();
 			_playAmmoBtn.PlayReverse();
 			_playAmmoBtn.enabled = true;
 		}
-		else if (dir == _bool) {
+		else {
 			_playAmmoBtn.ResetToBeginning();
 			_playAmmoBtn.PlayForward();
 			_playAmmoBtn.enabled = true;

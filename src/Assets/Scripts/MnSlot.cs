@@ -511,7 +511,6 @@ public class MnSlot : MonoBehaviour
         yield return null;
 
         bool use = false;
-        bool use2 = false;
         if (!use)
         {
             if (_answerTyp1.Count > 2 && _answerTyp1Num > 2)
@@ -519,7 +518,6 @@ public class MnSlot : MonoBehaviour
                 GameData.Instance.SoundMN.PlayEffectSound(9);
                 ResetAnswerList();
                 use = true;
-                use2 = true;
                 for (int i = 0; i < _answerTyp1.Count; i++)
                 {
                     yield return new WaitForSecondsRealtime(0.1f);
@@ -540,7 +538,6 @@ public class MnSlot : MonoBehaviour
                 GameData.Instance.SoundMN.PlayEffectSound(9);
                 ResetAnswerList();
                 use = true;
-                use2 = true;
                 for (int i = 0; i < _answerTyp2.Count; i++)
                 {
                     yield return new WaitForSecondsRealtime(0.1f);
@@ -561,7 +558,6 @@ public class MnSlot : MonoBehaviour
                 GameData.Instance.SoundMN.PlayEffectSound(9);
                 ResetAnswerList();
                 use = true;
-                use2 = true;
                 for (int i = 0; i < _answerTyp3.Count; i++)
                 {
                     yield return new WaitForSecondsRealtime(0.1f);
@@ -575,7 +571,7 @@ public class MnSlot : MonoBehaviour
             }
         }
 
-        if (!use2)
+        if (!use)
         {
             ResetAnswerList();
             RillDone();

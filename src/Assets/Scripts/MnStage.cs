@@ -393,11 +393,7 @@ public class MnStage : MonoBehaviour
 		GameData.Instance.UIMN._uiLabel[15].text = string.Format(Localization.Get("UI285"), GameData.Instance.StageMN.adsMissile);
 
 		// 플레이 클리어 조건.
-		GameData.StageList setS;
-
-		setS = new GameData.StageList();
-
-		setS = GameData.Instance._stageList[num];
+		GameData.StageList setS = GameData.Instance._stageList[num];
 
 		_hpRateForStageSave = 1f;
 

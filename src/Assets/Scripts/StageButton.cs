@@ -159,7 +159,7 @@ public class StageButton : MonoBehaviour
             _eye1.SetActive(false);
             _eye2.SetActive(true);
         }
-        else if (value == true)
+        else
         {
             _eye1.SetActive(true);
             _eye2.SetActive(false);

@@ -1418,17 +1418,13 @@ public class MnGame : MonoBehaviour
 
     public void CheckBatteryOnOff()
     {
-        bool _valueTmp = true;
-
-        bool _tmp = GameData.Instance._playerData._batteryOnOff;
-
-        if (_tmp == false)
+        if (!GameData.Instance._playerData._batteryOnOff)
         {
             Application.targetFrameRate = -1;
             GameData.Instance.UIMN._uiLabel[24].text = "BATTERY\nOFF";
             GameData.Instance.UIMN._uiSprite[4].alpha = 0.5f;
         }
-        else if (_tmp == _valueTmp)
+        else
         {
             Application.targetFrameRate = 20;
             GameData.Instance.UIMN._uiLabel[24].text = "BATTERY\nON";
@@ -1458,17 +1454,13 @@ public class MnGame : MonoBehaviour
 
     public void CheckNotifiOnOff()
     {
-        bool _valueTmp = true;
-
-        bool _tmp = GameData.Instance._playerData._notifiOnOff;
-
-        if (_tmp == false)
+        if (!GameData.Instance._playerData._notifiOnOff)
         {
             GameData.Instance.UIMN._uiLabel[23].text = "PUSH\nOFF";
             GameData.Instance.UIMN._uiSprite[5].alpha = 0.5f;
             CancelAllNotification();
         }
-        else if (_tmp == _valueTmp)
+        else
         {
             GameData.Instance.UIMN._uiLabel[23].text = "PUSH\nON";
             GameData.Instance.UIMN._uiSprite[5].alpha = 1f;
