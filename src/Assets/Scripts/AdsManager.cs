@@ -227,8 +227,8 @@ public class AdsManager : MonoBehaviour
 
         if(GameData.Instance._playerData._nowStage > 4)
         {
-            float randNUm = Random.Range(0f, 1f);
-            if(randNUm < GameData.Instance._interAdsRate)
+            float randNum = Random.Range(0f, 1f);
+            if(randNum < GameData.Instance._interAdsRate)
             {
                 Debug.Log("광고 호출.");
                 _tChk = true;

@@ -1692,29 +1692,29 @@ public class MnGame : MonoBehaviour
     //영어,한글,일어,중국어(번체),중국어(간체)
     void LanguageSet()
     {
-        string _getLag = string.Empty;
+        string _getLang = string.Empty;
 
         if (!PlayerPrefs.HasKey("LanguageChange"))
         {
             switch (Application.systemLanguage.ToString())
             {
                 case "Korean":
-                    _getLag = "Korean";
+                    _getLang = "Korean";
                     break;
                 case "ChineseTraditional":
-                    _getLag = "ChineseTraditional";
+                    _getLang = "ChineseTraditional";
                     break;
                 case "Japanese":
-                    _getLag = "Japanese";
+                    _getLang = "Japanese";
                     break;
                 case "ChineseSimplified":
-                    _getLag = "ChineseSimplified";
+                    _getLang = "ChineseSimplified";
                     break;
                 default:
-                    _getLag = "English";
+                    _getLang = "English";
                     break;
             }
-            PlayerPrefs.SetString("LanguageChange", _getLag);
+            PlayerPrefs.SetString("LanguageChange", _getLang);
         }
         Debug.Log("언어선택 : " + PlayerPrefs.GetString("LanguageChange"));
         Localization.language = PlayerPrefs.GetString("LanguageChange");
